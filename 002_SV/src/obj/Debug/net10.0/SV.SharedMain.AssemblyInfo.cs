@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("SV.SharedMain")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+2440d02070abc1ec8e4b42e70da7b8f3f605b00c")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+20052306934413a380099e64c611236f935c4fda")]
 [assembly: System.Reflection.AssemblyProductAttribute("SV.SharedMain")]
 [assembly: System.Reflection.AssemblyTitleAttribute("SV.SharedMain")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

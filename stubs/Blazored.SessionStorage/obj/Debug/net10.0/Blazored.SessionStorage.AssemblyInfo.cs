@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Blazored.SessionStorage")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+97e357bc9af3f976911e2a4cdf02a1b09893bbc6")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+20052306934413a380099e64c611236f935c4fda")]
 [assembly: System.Reflection.AssemblyProductAttribute("Blazored.SessionStorage")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Blazored.SessionStorage")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
