@@ -63,7 +63,7 @@ public class DataAnnotationTests
 
     [Theory]
     [InlineData(1, 2, 0, null)]
-    [InlineData(3, 2, 0, "Min must be less than Max.")]
+    [InlineData(2, 2, 0, "Min must be less than Max.")]
     [InlineData(1, 2, 1, "Inicio must be less than or equal to Fin.")]
     public void LessThan_ComparesNumbersAndDates(int min, int max, int diasInicioTrasFin, string? error)
     {

@@ -75,7 +75,7 @@ namespace TALDALIO.DataAnnotation
                 return null;
             }
 
-            if (decValue > decOtherPropteryValue) {
+            if (decValue >= decOtherPropteryValue) {
                 return new ValidationResult(FormatErrorMessage(validationContext.DisplayName));
             }
 
@@ -92,7 +92,7 @@ namespace TALDALIO.DataAnnotation
                 return null;
             }
 
-            if (dtValue > dtOtherPropertyValue) {
+            if (dtValue >= dtOtherPropertyValue) {
                 return new ValidationResult(FormatErrorMessage(validationContext.DisplayName));
             }
 
