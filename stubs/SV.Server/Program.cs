@@ -6,6 +6,8 @@ using SV.Server;
 using SV.Server.Endpoints;
 
 var builder = WebApplication.CreateBuilder(args);
+// Serve the client's files from the build output in every environment, not only Development.
+builder.WebHost.UseStaticWebAssets();
 
 builder.Services.AddSingleton(_ => Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
 builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme)
