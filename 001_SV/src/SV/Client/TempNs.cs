@@ -1,6 +1,5 @@
 // TEMP
 namespace SV.Client { }
-namespace SV.Client.Common { }
 namespace SV.Client.Extensions { }
 namespace SV.Client.Helpers { }
 namespace SV.Client.Helpers.Exceptions { }
@@ -16,11 +15,9 @@ namespace SV.Client.Shared.Alumno { }
 namespace SV.Client.Shared.GAPComponents { }
 namespace SV.Client.Shared.Layout { }
 namespace SV.Client.Shared.Layout.Sidebar { }
-namespace SV.Client.Shared.LoadingComponent { }
 namespace SV.Client.Shared.Matriculas { }
 namespace SV.Client.Shared.PlanesAprendizaje { }
 namespace SV.Client.Shared.TALDALIOComponents { }
-namespace SV.Client.Shared.TALDALIOComponents.TALDALIOEventConsole { }
 namespace SV.Core.Services { }
 namespace SV.SharedMain { }
 namespace SV.SharedMain.Common { }

@@ -5,7 +5,6 @@ using SV.Client.Services;
 using TALDALIO.GAP.Client.Auth;
 using TALDALIO.GAP.DTO.Auth;
 using System.Linq.Expressions;
-using Action = TALDALIO.GAP.DTO.Auth.Action;
 using SV.SharedMain.DTO.Comun;
 using Radzen.Blazor;
 
