@@ -12,7 +12,7 @@ namespace SV.Server;
 /// In-memory store, one per app instance. Read and change it only inside <see cref="Con{T}"/>,
 /// which holds the store's lock.
 /// </summary>
-public sealed class Store
+public sealed partial class Store
 {
     public List<UsuarioDTO> Usuarios { get; set; } = [];
     public List<MenuItemDTO> Menu { get; set; } = [];

@@ -7,6 +7,7 @@ using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
 using System.Net.Http.Json;
 using System.Net.Http.Headers;
 using Microsoft.JSInterop;
+using Radzen;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
 using SV.SharedMain.DTO.Models.Entidad.Notas;
 using SV.SharedMain.DTO.Models.Entidad.Progreso.Resumen;

@@ -44,7 +44,7 @@ namespace SV.Client.Services
             Uri uri = new Uri(baseUri, $"apiodata/roles");
             // The query uses the Radzen grid's filter, paging and sort state. inlinecount asks the
             // server for the total row count so the grid can page through the results.
-            uri = uri.GetODataUri(filter: args.Filter, top: args.Top, skip: args.Skip, orderby: args.OrderBy, inlinecount: true);
+            uri = uri.GetODataUri(filter: args.Filter, top: args.Top, skip: args.Skip, orderby: args.OrderBy, count: true);
 
             HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
 

@@ -1,0 +1,20 @@
+using System.Text.Json;
+using Microsoft.JSInterop;
+
+namespace SV.Client
+{
+    /// <summary>
+    /// Keeps values as JSON in the browser's localStorage.
+    /// </summary>
+    public static class JSRuntimeExtensions
+    {
+        public static async Task<T?> GetFromLocalStorageAsync<T>(this IJSRuntime js, string key)
+        {
+            var json = await js.InvokeAsync<string?>("localStorage.getItem", key);
+            return string.IsNullOrEmpty(json) ? default : JsonSerializer.Deserialize<T>(json);
+        }
+
+        public static ValueTask SetInLocalStorageAsync<T>(this IJSRuntime js, string key, T value) =>
+            js.InvokeVoidAsync("localStorage.setItem", key, JsonSerializer.Serialize(value));
+    }
+}

@@ -1,0 +1,43 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.Extensions.DependencyInjection;
+using SV.Client;
+using SV.Tests.Server;
+
+namespace SV.Tests;
+
+/// <summary>
+/// Renders the client's real pages and components with the services registered as Program.cs
+/// registers them, over an HttpClient of the stand-in server signed in as a seeded user: client
+/// code, HTTP, stand-in, store and back.
+/// </summary>
+public abstract class PaginaTest : BunitContext
+{
+    protected readonly ServerFixture Servidor = new();
+
+    protected PaginaTest()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+    }
+
+    /// <summary>Signs the seeded user in on the stand-in and registers the client's services.</summary>
+    protected async Task ComoAsync(string usuario)
+    {
+        var http = await Servidor.ClienteComoAsync(usuario);
+        Services.AddScoped(_ => http);
+        Services.AddSVClient();
+        await Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync();
+    }
+
+    /// <summary>Renders the component as the router does: under the cascading authentication state.</summary>
+    protected IRenderedComponent<CascadingAuthenticationState> RenderPagina<TComponent>(Action<ComponentParameterCollectionBuilder<TComponent>>? parametros = null)
+        where TComponent : IComponent =>
+        Render<CascadingAuthenticationState>(p => p.AddChildContent<TComponent>(parametros ?? (_ => { })));
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing) Servidor.Dispose();
+        base.Dispose(disposing);
+    }
+}
