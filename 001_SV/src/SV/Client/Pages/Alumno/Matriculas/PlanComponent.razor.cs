@@ -59,7 +59,7 @@ namespace SV.Client.Pages.Alumno.Matriculas
 		protected override void BuildRenderTree(RenderTreeBuilder builder)
 		{
 			builder.OpenComponent<GAPElement<MatriculasPlanDTO>>(0);
-			builder.AddComponentParameter(1, "Item", Plan);
+			builder.AddComponentParameter(1, "Element", Plan);
 			// The lambda's plan argument is ignored and the Plan property is used instead.
 			// Plan.Descripcion and Plan.Asignaturas therefore throw if the template runs while
 			// Plan is null.

@@ -61,13 +61,13 @@ public partial class GenerarSet : ComponentBase
                 string extraReturn = string.IsNullOrWhiteSpace(res.Data.mensaje_respuesta) 
                     ?string.Empty
                     :$"<li>{res.Data.mensaje_respuesta}</li>";
-                resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.Success, $"Proceso completado: <ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li><li>Tipo de lote: {datos.tipolote}</li>{extraReturn}</ul>");
+                resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.success, $"Proceso completado: <ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li><li>Tipo de lote: {datos.tipolote}</li>{extraReturn}</ul>");
             }
             else
             {
                 // res may be null here, so the message uses res?.Message; the header and lines
                 // after it are still logged with the form values.
-                resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.Error, $"ERROR al generar set. {res?.Message}.<ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li><li>Tipo de lote: {datos.tipolote}</li></ul>");
+                resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.danger, $"ERROR al generar set. {res?.Message}.<ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li><li>Tipo de lote: {datos.tipolote}</li></ul>");
             }
         }
         isCreating = false;

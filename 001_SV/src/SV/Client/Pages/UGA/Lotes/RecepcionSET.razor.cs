@@ -47,11 +47,11 @@ namespace SV.Client.Pages.UGA.Lotes
                     // Server message is added as an extra list item only when non-blank, so an
                     // empty response leaves no empty bullet.
                     var strMensajes = string.IsNullOrWhiteSpace(result.Data.mensaje_respuesta) ? "" : $"<li>{result.Data.mensaje_respuesta}</li>";
-                    resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.Information, 
+                    resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.info, 
                         $"Proceso completado: <ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li>{strMensajes}</ul>");
                 }
                 else
-                    resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.Error, $"ERROR al cargar SET. {result?.Message}.<ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li></ul>");
+                    resultConsole?.Log(TALDALIOEventConsole.TALDALIOEventConsoleServerity.danger, $"ERROR al cargar SET. {result?.Message}.<ul><li>Año: {datos.anyo}</li><li>Número de lote: {datos.numlote}</li></ul>");
             }
             // Reset runs on every path, including cancel, so the button leaves its busy state;
             // StateHasChanged refreshes it and the console.
