@@ -38,6 +38,7 @@ namespace SV.Client
             services.AddScoped<FilesHttpService>();
             services.AddScoped<ProcesosUGAHttpService>();
             services.AddScoped<ProfesoresHttpService>();
+            services.AddScoped<WeldaFenPDIHttpService>();
             services.AddScoped<RolesOdataService>();
             services.AddScoped<UsersOdataService>();
             services.AddRadzenComponents();

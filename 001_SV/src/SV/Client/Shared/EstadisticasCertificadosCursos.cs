@@ -6,12 +6,9 @@ using Microsoft.Extensions.Localization;
 using Radzen.Blazor;
 using Radzen;
 using Microsoft.AspNetCore.Authorization;
-using SV.Client.Pages.Cursos.Docencia;
 using SV.Client.Services;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
-using TALDALIO.GAP.DTO.OData;
-using TALDALIO.GAP.DTO.Utils;
 
 namespace SV.Client.Shared
 {

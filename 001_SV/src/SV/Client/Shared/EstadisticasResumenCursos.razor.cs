@@ -4,10 +4,8 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using Radzen;
 using Radzen.Blazor;
-using SV.Client.Helpers;
 using SV.Client.Models;
 using SV.Client.Services;
-using SV.Client.Services.Interfaces;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
 using System.Threading.Tasks;
 

@@ -10,7 +10,6 @@ using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad;
 using SV.SharedMain.DTO.Models.Entidad.CampuweldaFen;
-using SV.SharedMain.Helpers;
 using System.Linq.Expressions;
 using System.Text.Json;
 using TALDALIO.GAP.Client.Helpers;

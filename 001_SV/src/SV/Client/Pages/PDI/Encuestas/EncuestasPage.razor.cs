@@ -11,7 +11,6 @@ using SV.Client.Services;
 using SV.Client.Shared;
 using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Models.Entidad.Encuestas;
-using SV.SharedMain.DTO.Models.Entidad.PerfilUsuario;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
 using System.Linq.Expressions;
 

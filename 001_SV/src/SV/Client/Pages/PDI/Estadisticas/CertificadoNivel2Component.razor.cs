@@ -5,6 +5,7 @@ using Microsoft.Extensions.Localization;
 using Radzen;
 using Radzen.Blazor;
 using SV.Client.Shared;
+using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
 
 namespace SV.Client.Pages.PDI.Estadisticas
@@ -131,9 +132,9 @@ namespace SV.Client.Pages.PDI.Estadisticas
         {
             builder.OpenRegion(sequence);
             builder.OpenComponent<TALDALIOField<short>>(0);
-            builder.AddComponentParameter(1, "Title", (string)Loc[titulo]);
+            builder.AddComponentParameter(1, "Label", (string)Loc[titulo]);
             builder.AddComponentParameter(2, "Value", valor);
-            builder.AddComponentParameter(3, "Col", 3);
+            builder.AddComponentParameter(3, "Size", 3);
             // The template ignores context and renders the captured valor, which is the same
             // number passed as Value, followed by the pass flag.
             builder.AddComponentParameter(4, "ChildContent", (RenderFragment<short>)(context => contenido =>

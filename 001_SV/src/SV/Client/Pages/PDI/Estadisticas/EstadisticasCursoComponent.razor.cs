@@ -6,7 +6,6 @@ using Radzen;
 using SV.Client.Models;
 using SV.Client.Services;
 using SV.Client.Shared;
-using SV.Core.Services;
 using SV.SharedMain;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
 using System.Net.Http.Json;

@@ -7,6 +7,8 @@ using SV.Client.Services;
 using SV.SharedMain.DTO.Models.Entidad.Actas;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
+using CursoDTO = SV.SharedMain.DTO.Models.Entidad.Actas.CursoDTO;
+using AsignaturaDTO = SV.SharedMain.DTO.Models.Entidad.Actas.AsignaturaDTO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
