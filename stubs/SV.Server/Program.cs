@@ -30,6 +30,8 @@ app.UseAuthorization();
 app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
+app.MapCommonEndpoints();
+app.MapPDIEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());

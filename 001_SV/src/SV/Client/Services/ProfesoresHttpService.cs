@@ -96,10 +96,10 @@ namespace SV.Client.Services
         /// </summary>
         public async Task DownloadHorarioICal(int tipoDocumento, string documento)
         {
-            // This reads the Authorization header already set on the shared HttpClient. If no
-            // header is set, tokenValue is null and the next line throws.
+            // This reads the Authorization header already set on the shared HttpClient. With the
+            // host's cookie sign-in there is none, the token is empty and the cookie goes along.
             var tokenValue = _httpClient.DefaultRequestHeaders.Authorization;
-            var token = tokenValue.Parameter;
+            var token = tokenValue?.Parameter;
             var path = $"api/profesores/{tipoDocumento}/{documento}/horario/ical";
             // A full page navigation cannot carry request headers, so the bearer token goes in the
             // query string as access_token. The server is then expected to return the file as

@@ -373,9 +373,9 @@ namespace SV.Client.Pages.PDI.CVAsignaturas
         {
             if (grupo.Responsables == null || grupo.Responsables.Count == 0)
             {
-                // Managers are looked up per centre and group-activity code, so Asignatura must be
+                // Managers are looked up per subject and group-activity code, so Asignatura must be
                 // loaded before any row can be expanded.
-                ServiceResult<List<ProfesorDTO>> resultResponsables = await service.GetCVAsignaturaGrupoResponsablesAsync(CursoActivo, currentState.CurrentUsuario.idg_riu, Asignatura.codigoCentro, grupo.codigoGrupoActividad);
+                ServiceResult<List<ProfesorDTO>> resultResponsables = await service.GetCVAsignaturaGrupoResponsablesAsync(CursoActivo, currentState.CurrentUsuario.idg_riu, Asignatura.codigoAsignatura, grupo.codigoGrupoActividad);
                 if (resultResponsables.Ok)
                     grupo.Responsables = resultResponsables.Data;
                 if (grupo.Responsables == null)

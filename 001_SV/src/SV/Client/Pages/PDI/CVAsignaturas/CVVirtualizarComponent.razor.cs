@@ -56,7 +56,7 @@ namespace SV.Client.Pages.PDI.CVAsignaturas
             // counts as not loaded, so a group with no lecturers is queried again on every expand.
             if (grupo.Responsables == null || grupo.Responsables.Count == 0)
             {
-                var resultResponsables = await service.GetCVAsignaturaGrupoResponsablesAsync(CursoActivo, currentState.CurrentUsuario.idg_riu, Asignatura.codigoCentro, grupo.codigoGrupoActividad);
+                var resultResponsables = await service.GetCVAsignaturaGrupoResponsablesAsync(CursoActivo, currentState.CurrentUsuario.idg_riu, Asignatura.codigoAsignatura, grupo.codigoGrupoActividad);
                 if (resultResponsables.Ok)
                     grupo.Responsables = resultResponsables.Data;
                 // A failed request leaves Responsables null. It is set to an empty list so the
