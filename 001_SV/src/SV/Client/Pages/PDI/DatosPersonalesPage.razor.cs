@@ -42,7 +42,7 @@ namespace SV.Client.Pages.PDI
 
         protected override async Task OnInitializedAsync()
         {
-            await Task.Run(CargarDatosAsync);
+            await CargarDatosAsync();
         }
 
         private async Task CargarDatosAsync()
@@ -61,7 +61,7 @@ namespace SV.Client.Pages.PDI
             // null.
             if(tipodocumento > 0 && !string.IsNullOrEmpty(documento))
             {
-                base64Imagen = await serviceCommon.GetFotoBase64Async(tipodocumento, documento);
+                base64Imagen = await serviceCommon.GetFotoBase64Async(tipodocumento, documento) ?? base64Imagen;
 
                 var result = await service.GetDatosPersonalesAsync(usarioUid!);
 

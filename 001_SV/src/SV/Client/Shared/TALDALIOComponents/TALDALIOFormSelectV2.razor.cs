@@ -195,7 +195,7 @@ public class TALDALIOFormSelectV2<TValue, TItem> : ComponentBase
                 builder.CloseElement();
             }
             builder.OpenComponent<ValidationMessage<TValue>>(33);
-            builder.AddComponentParameter(34, "For", (Expression<Func<TValue>>)(() => Value));
+            builder.AddComponentParameter(34, "For", ValueExpression);
             builder.AddComponentParameter(35, "class", "invalid-feedback");
             builder.CloseComponent();
             builder.CloseElement();
