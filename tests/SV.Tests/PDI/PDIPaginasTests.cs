@@ -55,6 +55,16 @@ public class PDIPaginasTests : PaginaTest
     public async Task Tutorados_lists_my_tutees() { await ComoAsync("jmartin"); Muestra<TutoradosPage>("Ortega", "Navarro"); }
 
     [Fact]
+    public async Task Tutorado_detail_shows_the_tutees_grades()
+    {
+        await ComoAsync("jmartin");
+        var lucia = new PersonaBaseDTO { tipo_documento = 1, documento = "12345678Z", nombre = "Lucía" };
+        var cut = Render<TutoradoComponent>(p => p.Add(c => c.Tutorado, lucia));
+        cut.WaitForAssertion(() => Assert.Contains("Cálculo", cut.Markup), TimeSpan.FromSeconds(10));
+        Assert.Contains("Notable", cut.Markup);
+    }
+
+    [Fact]
     public async Task Home_widgets_show_the_certificates_of_my_courses() { await ComoAsync("jmartin"); Muestra<EstadisticasCertificadosCursos>("CAL-2025", "MEC-2025"); }
 
     [Fact]
