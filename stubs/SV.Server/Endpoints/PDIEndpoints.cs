@@ -33,7 +33,7 @@ public static class PDIEndpoints
         // Paths by document: the teacher's document type and number.
         var porDocumento = profesores.MapGroup("{tipo_documento:int}/{documento}")
             .AddEndpointFilter(async (ctx, next) =>
-                Permitido(ctx.HttpContext, u => u.tipo_documento == (int)ctx.HttpContext.GetRouteValue("tipo_documento").ToInt()
+                Permitido(ctx.HttpContext, u => u.tipo_documento.ToString() == (string?)ctx.HttpContext.GetRouteValue("tipo_documento")
                     && u.documento == (string?)ctx.HttpContext.GetRouteValue("documento")) ? await next(ctx) : Results.Forbid());
         // Paths by idg_riu.
         var porIdg = profesores.MapGroup("{idg_riu:long}")
@@ -344,8 +344,6 @@ public static class PDIEndpoints
             }).ToList()));
         #endregion
     }
-
-    private static int ToInt(this object? valor) => int.TryParse(valor?.ToString(), out int n) ? n : -1;
 
     /// <summary>The signed-in user is an administrator or the one the path names.</summary>
     private static bool Permitido(HttpContext ctx, Func<UsuarioDTO, bool> mismo) =>
