@@ -1,7 +1,9 @@
 using Bunit;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using SV.Client;
 using SV.Tests.Server;
 
@@ -21,12 +23,14 @@ public abstract class PaginaTest : BunitContext
         JSInterop.Mode = JSRuntimeMode.Loose;
     }
 
-    /// <summary>Signs the seeded user in on the stand-in and registers the client's services.</summary>
-    protected async Task ComoAsync(string usuario)
+    /// <summary>Signs the seeded user in on the stand-in (none: anonymous) and registers the client's services.</summary>
+    protected async Task ComoAsync(string? usuario)
     {
-        var http = await Servidor.ClienteComoAsync(usuario);
+        var http = usuario == null ? Servidor.CreateClient() : await Servidor.ClienteComoAsync(usuario);
         Services.AddScoped(_ => http);
         Services.AddSVClient();
+        // bUnit puts a placeholder in; the pages check roles with the real service.
+        Services.Replace(ServiceDescriptor.Transient<IAuthorizationService, DefaultAuthorizationService>());
         await Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync();
     }
 

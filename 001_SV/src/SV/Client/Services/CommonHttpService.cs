@@ -15,10 +15,10 @@ namespace SV.Client.Services
         public CommonHttpService(HttpClient httpClient, ISessionStorageService sessionStorage) : base(httpClient, sessionStorage) { }
 
         /// <summary>
-        /// Photo shown when a person has none: a grey silhouette as base64 PNG.
+        /// Photo shown when a person has none: one grey pixel as base64 PNG, drawn at the photo's size.
         /// </summary>
         public string DefaultProfileImage =>
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mNk+A8AAQUBAScY42YAAAAASUVORK5CYII=";
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGM4ceLEfwAIDANYH/+28wAAAABJRU5ErkJggg==";
 
         public async Task<List<CursoDTO>?> GetCursosAsync() =>
             (await GetFromStorageOrAPIAsync<List<CursoDTO>>($"{baseApi}/cursos")).Data;

@@ -37,7 +37,7 @@ namespace SV.Client.Shared
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
-            await Task.Run(CargarDatos);
+            await CargarDatos();
         }
 
         protected async Task CargarDatos()
