@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Components;
 using SV.Client.Services;
 using Blazored.SessionStorage;
 using SV.SharedMain.DTO.Comun;
-using TALDALIO.GAP.DTO.Common;
 using TALDALIO.GAP.DTO.Auth;
 
 namespace SV.Client.Services

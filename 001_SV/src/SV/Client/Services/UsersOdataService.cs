@@ -31,7 +31,7 @@ namespace SV.Client.Services
             return await response.ReadAsync<ODataServiceResult<UsuarioDTO>>();
         }
 
-        public async Task<UsuarioDTO> GetUserAsync(string id)
+        public async Task<UsuarioDTO> GetUserAsync(long id)
         {
             Uri uri = new Uri(baseUri, $"api/usuarios/{id}");
 

@@ -8,9 +8,7 @@ using TALDALIO.GAP.DTO.Auth;
 using Radzen;
 using Microsoft.Extensions.Localization;
 using SV.SharedMain.DTO.Models.Entidad;
-using SV.SharedMain.DTO.Models.Entidad.OData;
 using SV.Client.Services;
-using SV.Client.Pages.Cursos.Docencia;
 
 namespace SV.Client.Shared
 {

@@ -13,7 +13,6 @@ namespace SV.Client.Shared
     using Radzen.Blazor;
     using TALDALIO.GAP.DTO.Auth;
     using TALDALIO.GAP.Client.Helpers;
-    using TALDALIO.GAP.DTO.Models;
 
     /// <summary>
     /// Dialog body that lists users from the OData service in a paged, filterable grid and closes

@@ -12,7 +12,6 @@ using SV.Client.Shared.GAPComponents;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.ClausulasLegales;
 using TALDALIO.GAP.Client.Helpers;
-using TALDALIO.GAP.SharedMain.Resources;
 
 namespace SV.Client.Pages.Administrador.Aplicaciones
 {

@@ -3,14 +3,10 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Radzen;
-using SV.Client.Helpers;
 using SV.Client.Services;
 using SV.Client.Shared.GAPComponents;
-using SV.SharedMain.DTO;
 using SV.SharedMain.DTO.Comun;
-using SV.SharedMain.DTO.Comun.Functions;
 using SV.SharedMain.DTO.Models.Entidad.ClausulasLegales;
-using SV.SharedMain.DTO.Models.Entidad.GestionUsuarios;
 using TALDALIO.GAP.Client.Helpers;
 using static System.Net.Mime.MediaTypeNames;
 

@@ -7,7 +7,6 @@ using Radzen.Blazor;
 using SV.Client.Services; 
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.ClausulasLegales;
-using SV.SharedMain.DTO.Models.Utiles;
 using static System.Reflection.Metadata.BlobBuilder;
 namespace SV.Client.Pages.Administrador.Clausulas;
 

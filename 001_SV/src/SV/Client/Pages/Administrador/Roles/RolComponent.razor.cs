@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
-using SV.Client.Common;
 using SV.Client.Services;
 using Radzen;
 using Radzen.Blazor;

@@ -4,7 +4,6 @@ using Microsoft.JSInterop;
 using Microsoft.Extensions.Localization;
 using Radzen.Blazor;
 using SV.Client.Shared.TALDALIOComponents;
-using static SV.Client.Common;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
 
 namespace SV.Client.Pages.PDI.EstadisticasAcademicas
