@@ -30,6 +30,7 @@ app.UseAuthorization();
 app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
+app.MapAdministradorEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());
@@ -37,7 +38,7 @@ app.MapFallbackToFile("index.html");
 
 app.Run();
 
-static bool EsApi(HttpRequest request) => request.Path.StartsWithSegments("/api");
+static bool EsApi(HttpRequest request) => request.Path.Value!.StartsWith("/api");
 
 static Task Estado(HttpResponse response, int status)
 {
