@@ -34,6 +34,10 @@ namespace SV.Client.Shared.GAPComponents {
         [Parameter]
         public string Help { get; set; }
 
+        /// <summary>The input to draw instead of the one the field's data type gives.</summary>
+        [Parameter]
+        public RenderFragment ChildContent { get; set; }
+
         [Parameter]
         public string Id { get; set; }
 
@@ -148,7 +152,7 @@ namespace SV.Client.Shared.GAPComponents {
                 builder.AddAttribute(7, "class", "form-group");
                 builder.AddEventStopPropagationAttribute(8, "onclick", true);
                 builder.AddContent(9, CreateLabel());
-                builder.AddContent(11, CreateComponent());
+                builder.AddContent(11, ChildContent ?? CreateComponent());
                 if (!string.IsNullOrWhiteSpace(Help)) {
                     builder.OpenElement(12, "small");
                     builder.AddAttribute(13, "id", _IdHelp);

@@ -10,7 +10,6 @@ using Radzen;
 using Radzen.Blazor;
 
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
-using SV.SharedMain.DTO.Models.Entidad.Users;
 
 /// <summary>
 /// Table whose rows can be reordered by drag and drop or removed, and which reports every change

@@ -403,14 +403,14 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
             // The header and rows are emitted as th/td cells. The sortable list is expected to
             // supply the surrounding table rows.
             builder.OpenComponent<GAPSortableList<ClausulaDTO>>(20);
-            builder.AddComponentParameter(21, "ValueProperty", "cod_clausula");
-            builder.AddComponentParameter(22, "TextProperty", "des1_clausula");
+            builder.AddComponentParameter(21, "Key", "cod_clausula");
+            builder.AddComponentParameter(22, "Text", "des1_clausula");
             builder.AddComponentParameter(23, "Items", curso.Clausulas);
             // The sortable list hands back the reordered list, and it replaces the course's list.
             // The saved record then keeps the clause order the user chose.
             builder.AddComponentParameter(24, "ItemsChanged", EventCallback.Factory.Create<List<ClausulaDTO>>(this, value => curso.Clausulas = value));
-            builder.AddAttribute(25, "HeaderTemplate", (RenderFragment)RenderClausulaHeader);
-            builder.AddAttribute(26, "ItemTemplate", (RenderFragment<ClausulaDTO>)(clausula => row => RenderClausulaRow(row, clausula)));
+            builder.AddAttribute(25, "THead", (RenderFragment)RenderClausulaHeader);
+            builder.AddAttribute(26, "TRow", (RenderFragment<ClausulaDTO>)(clausula => row => RenderClausulaRow(row, clausula)));
             builder.CloseComponent();
         }
 

@@ -23,7 +23,7 @@ namespace SV.Client.Pages.Administrador.Roles
         /// Stays null until the first LoadData returns, and the grid receives it as Data on the
         /// renders before that.
         /// </summary>
-        private List<RolDTO> datos = null!;
+        private IEnumerable<RolDTO> datos = null!;
         RadzenDataGrid<RolDTO>? dataGrid = null!;
         private bool isLoading = false;
 
@@ -41,7 +41,7 @@ namespace SV.Client.Pages.Administrador.Roles
             var result = await service.GetRolesAsync(args);
             // With PageSize 10 and 23 matching roles, this holds at most 10 rows while count is
             // 23, giving 3 pages.
-            datos = result.Value.ToList();
+            datos = result.Value.AsODataEnumerable();
             count = result.Count;
 
             isLoading = false;
