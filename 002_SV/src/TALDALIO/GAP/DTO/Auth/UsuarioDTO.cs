@@ -54,11 +54,8 @@ namespace TALDALIO.GAP.DTO.Auth
 
         public long idg_riu { get; set; }
         public string? usuario { get; set; }
-        /// <summary>
-        /// Index 4 is also given to apellido2, so two columns share the same export position.
-        /// </summary>
         [ExcelColumnName("e-Mail")]
-        [ExcelColumnIndex(4)]
+        [ExcelColumnIndex(6)]
         public string? email { get; set; }
         [ExcelColumnName("Nombre")]
         [ExcelColumnIndex(2)]
