@@ -45,7 +45,7 @@ namespace SV.Client.Services
             Uri uri = new Uri(baseUri, $"api/usuarios/{idg_riu}/roles");
 
             HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Put, uri);
-            httpRequestMessage.Content = new StringContent(ODataJsonSerializer.Serialize(item.Roles), Encoding.UTF8, "application/json");
+            httpRequestMessage.Content = new StringContent(System.Text.Json.JsonSerializer.Serialize(item.Roles), Encoding.UTF8, "application/json");
 
             return await _httpClient.SendAsync(httpRequestMessage);
         }

@@ -1,0 +1,117 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Radzen.Blazor;
+using SV.Client.Pages.Administrador.Aplicaciones;
+using SV.Client.Pages.Administrador.Clausulas;
+using SV.Client.Pages.Administrador.Cursos;
+using SV.Client.Pages.Administrador.Roles;
+using SV.Client.Pages.Administrador.Usuarios;
+using SV.Client.Pages.ClausulasLegales;
+using SV.Client.Services;
+using SV.Client.Shared.GAPComponents;
+using SV.SharedMain.DTO.Models.Entidad.ClausulasLegales;
+using SV.Tests.Server;
+using TALDALIO.GAP.DTO.Auth;
+
+namespace SV.Tests.Administrador;
+
+/// <summary>The administrator's pages and "my clauses", through the client's services on the stand-in.</summary>
+public class AdministradorPaginasTests : PaginaTest
+{
+    [Fact]
+    public async Task Clausula_refused_without_its_required_text_then_created_shows_in_the_list()
+    {
+        await ComoAsync("pgomez");
+        var form = RenderPagina<ClausulaComponent>(p => p.Add(c => c.Value, new ClausulaDTO { id_clausula = "cookies" }));
+        form.Find("form").Submit();
+        form.WaitForAssertion(() => Assert.Contains("The Clausula field is required.", form.Markup));
+
+        form.Find("#txt_des1_clausula").Change("Uso de cookies");
+        form.Find("form").Submit();
+
+        var lista = RenderPagina<ClausulasPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Uso de cookies", lista.Markup));
+        Assert.Contains("Protección de datos", lista.Markup);
+    }
+
+    [Fact]
+    public async Task Curso_edited_shows_in_the_list()
+    {
+        await ComoAsync("pgomez");
+        var curso = (await Services.GetRequiredService<ClausulasLegalesHttpService>().GetAllAsync<CursoDTO>("cursos")).Data.First();
+        curso.des1_curso = "Curso 2024-2025 (cerrado)";
+        var form = RenderPagina<CursoComponent>(p => p.Add(c => c.Item, curso));
+        form.Find("form").Submit();
+
+        var lista = RenderPagina<CursosPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Curso 2024-2025 (cerrado)", lista.Markup));
+        Assert.Contains("Curso 2025-2026", lista.Markup);
+    }
+
+    [Fact]
+    public async Task Clause_added_to_an_application_reaches_its_users_clauses()
+    {
+        await ComoAsync("pgomez");
+        var servicio = Services.GetRequiredService<ClausulasLegalesHttpService>();
+        var aplicacion = (await servicio.GetAllAsync<AplicacionDTO>("aplicaciones")).Data.First(a => a.id_aplicacion == "campus");
+        var clausula = (await servicio.GetAllAsync<ClausulaDTO>("clausulas")).Data.First(c => c.id_clausula == "avisos-biblioteca");
+        // What AplicacionComponent's clause picker does: the clause joins the course, active.
+        clausula.activo = true;
+        aplicacion.Cursos![0].Clausulas.Add(clausula);
+        var form = RenderPagina<AplicacionComponent>(p => p.Add(c => c.Item, aplicacion));
+        form.WaitForAssertion(() => Assert.Contains("Curso 2025-2026", form.Markup));
+        form.Find("form").Submit();
+
+        var lista = RenderPagina<AplicacionesPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Campus virtual", lista.Markup));
+        Assert.Contains("Biblioteca", lista.Markup);
+        var alumno = await Servidor.ClienteComoAsync("lgarcia");
+        var misAplicaciones = await alumno.GetStringAsync("api/misaplicaciones/1");
+        Assert.Contains("Avisos por correo", misAplicaciones);
+    }
+
+    [Fact]
+    public async Task Rol_loses_the_user_taken_out_of_it()
+    {
+        await ComoAsync("pgomez");
+        var lista = RenderPagina<RolesPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Vicerrectorado de Estudiantes", lista.Markup));
+
+        var servicio = Services.GetRequiredService<RolesOdataService>();
+        Assert.True((await servicio.RemoveUsuarioFromRolAsync("uga", new UsuarioDTO { idg_riu = 300001 })).Ok);
+        var rol = RenderPagina<RolComponent>(p => p.Add(c => c.Id, "uga"));
+        rol.WaitForAssertion(() => Assert.Contains("pgomez", rol.Markup));
+        Assert.DoesNotContain("crodriguez", rol.Markup);
+    }
+
+    [Fact]
+    public async Task Usuario_given_a_role_gets_its_menu_at_the_next_sign_in()
+    {
+        await ComoAsync("pgomez");
+        var lista = RenderPagina<UsuariosPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Rodríguez López", lista.Markup));
+
+        var form = RenderPagina<UsuarioComponent>(p => p.Add(c => c.Id, 300001L));
+        form.WaitForAssertion(() => Assert.Contains("Carmen", form.Markup));
+        var roles = form.FindComponent<GAPFormList<RolDTO>>().Instance.Items;
+        await form.InvokeAsync(() => roles.Add(new RolDTO { Id = "admin" }));
+        form.Find("form").Submit();
+
+        var carmen = await Servidor.ClienteComoAsync("crodriguez");
+        Assert.Contains("Administrador", await carmen.GetStringAsync("api/menu"));
+    }
+
+    [Fact]
+    public async Task Clausula_accepted_shows_accepted_after_reload()
+    {
+        await ComoAsync("mdubois");
+        var pagina = RenderPagina<MisClausulasPage>();
+        pagina.WaitForAssertion(() => Assert.Contains("Uso de la imagen en clases grabadas", pagina.Markup));
+        var imagen = pagina.FindComponents<RadzenSwitch>()[1];
+        Assert.False(imagen.Instance.Value);
+        imagen.Find("div").Click();
+
+        var recarga = RenderPagina<MisClausulasPage>();
+        recarga.WaitForAssertion(() => Assert.True(recarga.FindComponents<RadzenSwitch>()[1].Instance.Value));
+    }
+}
