@@ -52,7 +52,7 @@ public partial class GenerarSet : ComponentBase
         {
             resultConsole?.Log("Generando Set ... ");
             ServiceResult<LoteDTO>? res = 
-                await service.GenerarSetAsync(datos: datos);
+                await service.GenerarSetAsync(lote: datos);
 
             if (res != null && res.Ok)
             {
