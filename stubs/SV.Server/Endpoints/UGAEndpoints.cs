@@ -14,12 +14,12 @@ public static class UGAEndpoints
 {
     public static void MapUGAEndpoints(this WebApplication app)
     {
-        // Students (users with the alumno role) whose document contains the text, as OData:
-        // the only filter the client sends is contains(Documento, '...').
+        // Students (users with the alumno role) whose document contains the text, as OData: the
+        // only filter the client sends is contains(Documento, '...'), which its GetODataUri lowercases.
         app.MapGet("apiodata/estudiantes", (HttpRequest request, Store store) =>
         {
             string? filtro = request.Query["$filter"];
-            var contiene = Regex.Match(filtro ?? "", @"^contains\(Documento,\s*'((?:[^']|'')*)'\)$");
+            var contiene = Regex.Match(filtro ?? "", @"^contains\(Documento,\s*'((?:[^']|'')*)'\)$", RegexOptions.IgnoreCase);
             if (!string.IsNullOrEmpty(filtro) && !contiene.Success) return Results.BadRequest();
             string texto = contiene.Groups[1].Value.Replace("''", "'");
             int top = int.TryParse(request.Query["$top"], out var n) ? n : int.MaxValue;
