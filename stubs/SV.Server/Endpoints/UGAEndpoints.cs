@@ -44,7 +44,7 @@ public static class UGAEndpoints
         var grupo = app.MapGroup("api/procesosuga").RequireAuthorization(p => p.RequireRole("uga"));
 
         // The plans the student has a record in: each enrolment's plan and, after a replica, the
-        // plan it came from, so the replica can be undone from there.
+        // plan it came from, so the replica can be undone from there; in code order.
         grupo.MapGet("{numero_documento}/planes", (string numero_documento, Store store) =>
             store.Con(s => PlanesAlumno(s, numero_documento).Select(p => Plan(s, p)).ToList()));
 
