@@ -31,6 +31,7 @@ app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
 app.MapAdministradorEndpoints();
+app.MapUGAEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());
