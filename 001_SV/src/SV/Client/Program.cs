@@ -40,6 +40,7 @@ namespace SV.Client
             services.AddScoped<ProfesoresHttpService>();
             services.AddScoped<RolesOdataService>();
             services.AddScoped<UsersOdataService>();
+            services.AddScoped<WeldaFenHttpService>();
             services.AddRadzenComponents();
             services.AddBlazoredLocalStorage();
             services.AddBlazoredSessionStorage();

@@ -17,7 +17,6 @@ using SV.Client.Shared.GAPComponents;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.Notas;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
-using SV.SharedMain.DTO.Models.Entidad.Users;
 
 /// <summary>
 /// Lets the user pick an academic year and shows the grades for the selected year. When

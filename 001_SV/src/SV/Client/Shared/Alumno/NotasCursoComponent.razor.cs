@@ -17,7 +17,6 @@ using SV.Client.Services;
 using SV.Client.Shared.GAPComponents;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.Notas;
-using SV.SharedMain.DTO.Models.Entidad.Users;
 
 /// <summary>
 /// Shows one academic year's grades, grouped by study plan and then by exam sitting. It fetches the

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
-using Component;
-using Component.Resources;
+using SV.Client.Shared.GAPComponents;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -38,10 +37,10 @@ namespace SV.Client.Pages.Alumno.Convalidaciones
             builder.OpenComponent<GAPListado<ConvalidacionesPlanDTO>>(0);
             // Null until the async load finishes; what GAPListado shows for null or empty data is
             // decided inside that component.
-            builder.AddComponentParameter(1, "Data", planes);
+            builder.AddComponentParameter(1, "Items", planes);
             builder.AddComponentParameter(2, "Title", (string)Loc["Mis Convalidaciones/Adaptaciones"]);
-            builder.AddComponentParameter(3, "Size", "H1");
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
+            builder.AddComponentParameter(3, "TitleSize", "H1");
+            builder.AddAttribute(4, "ContentTemplate", (RenderFragment)(content =>
             {
                 content.OpenComponent<RadzenCard>(5);
                 content.AddComponentParameter(6, "class", "mb-2");

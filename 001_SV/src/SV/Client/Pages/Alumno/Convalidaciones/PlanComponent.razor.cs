@@ -1,5 +1,4 @@
-using Component;
-using Component.Resources;
+using SV.Client.Shared.GAPComponents;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -47,7 +46,7 @@ namespace SV.Client.Pages.Alumno.Convalidaciones
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<GAPElement<ConvalidacionesPlanDTO>>(0);
-            builder.AddComponentParameter(1, "Data", Plan);
+            builder.AddComponentParameter(1, "Element", Plan);
             // The context argument is unused; the grid reads Plan directly, so a null Plan fails
             // at Plan.Convalidaciones unless GAPElement skips its content for null data.
             builder.AddAttribute(2, "ChildContent", (RenderFragment<ConvalidacionesPlanDTO>)(context => grid =>

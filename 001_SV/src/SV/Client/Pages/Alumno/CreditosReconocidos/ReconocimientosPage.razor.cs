@@ -102,16 +102,16 @@ public class ReconocimientosPage : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        // GAPListado receives datos as Data; the ChildContent below iterates datos with a
-        // null-forgiving operator, so it relies on the list not invoking ChildContent while Data
+        // GAPListado receives datos as Items; the ContentTemplate below iterates datos with a
+        // null-forgiving operator, so it relies on the list not invoking ContentTemplate while Items
         // is null (before loading, or when no student is selected).
         builder.OpenComponent<GAPListado<CreditosReconocidosPlanDTO>>(0);
-        builder.AddComponentParameter(1, "Data", datos);
+        builder.AddComponentParameter(1, "Items", datos);
         builder.AddComponentParameter(2, "Title", Loc["Mis Creditos Reconocidos"].Value);
-        builder.AddComponentParameter(3, "TitleTag", "H1");
+        builder.AddComponentParameter(3, "TitleSize", "H1");
         // Each plan becomes one card; sequence numbers inside the lambda are local to that
         // fragment, so reusing 5 to 7 per iteration is valid for a loop.
-        builder.AddAttribute(4, "ChildContent", (RenderFragment)(listBuilder =>
+        builder.AddAttribute(4, "ContentTemplate", (RenderFragment)(listBuilder =>
         {
             foreach (var item in datos!)
             {

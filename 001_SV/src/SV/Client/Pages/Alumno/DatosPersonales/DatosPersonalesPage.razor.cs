@@ -9,8 +9,6 @@ using SV.Client.Shared.GAPComponents;
 using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.DatosPersonales;
-using SV.SharedMain.DTO.Models.Mantenimiento;
-using TALDALIO.Client.TALDALIOComponents.Forms;
 using TALDALIO.GAP.Client.Helpers;
 
 namespace SV.Client.Pages.Alumno.DatosPersonales
@@ -268,7 +266,7 @@ namespace SV.Client.Pages.Alumno.DatosPersonales
             builder.OpenComponent<TALDALIOField<TValue>>(sequence);
             builder.AddComponentParameter(sequence + 1, "Label", label);
             builder.AddComponentParameter(sequence + 2, "Value", value);
-            builder.AddComponentParameter(sequence + 3, "Cols", cols);
+            builder.AddComponentParameter(sequence + 3, "Size", cols);
             builder.CloseComponent();
         }
 

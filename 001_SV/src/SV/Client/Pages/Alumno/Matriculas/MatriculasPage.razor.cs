@@ -10,10 +10,8 @@ using Radzen;
 using Radzen.Blazor;
 
 using SV.SharedMain.DTO.Comun;
-using SV.SharedMain.DTO.Models.Entidad.Identidad;
 using SV.SharedMain.DTO.Models.Entidad.Matriculas;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
-using SV.SharedMain.Utils;
 
 using System.Linq.Expressions;
 
@@ -21,7 +19,6 @@ using SV.Client.Services;
 
 using MatriculasAlumno = SV.SharedMain.DTO.Models.Entidad.Matriculas;
 using SV.Client.Shared;
-using SV.Client.Shared.Matriculas;
 using SV.SharedMain.DTO.Export;
 
 using Microsoft.Extensions.Localization;
@@ -159,8 +156,8 @@ namespace SV.Client.Pages.Alumno.Matriculas
 			builder.OpenComponent<GAPListado<MatriculasCursoDTO>>(0);
 			builder.AddComponentParameter(1, "Items", cursos);
 			builder.AddComponentParameter(2, "Title", Loc["Asignaturas Matriculadas"].Value);
-			builder.AddComponentParameter(3, "HeadingSize", "H1");
-			builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(listado =>
+			builder.AddComponentParameter(3, "TitleSize", "H1");
+			builder.AddComponentParameter(4, "ContentTemplate", (RenderFragment)(listado =>
 			{
 				listado.OpenComponent<RadzenCard>(5);
 				listado.AddComponentParameter(6, "class", "mb-2");

@@ -10,10 +10,8 @@ using Radzen;
 using Radzen.Blazor;
 
 using SV.SharedMain.DTO.Comun;
-using SV.SharedMain.DTO.Models.Entidad.Identidad;
 using SV.SharedMain.DTO.Models.Entidad.Matriculas;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
-using SV.SharedMain.Utils;
 
 
 using SV.Client.Services;
@@ -21,9 +19,6 @@ using MatriculasAlumno = SV.SharedMain.DTO.Models.Entidad.Matriculas;
 using SV.Client.Shared;
 using SV.Client.Shared.GAPComponents;
 
-using SV.SharedMain.Enum;
-using SV.Client.Shared.PlanesAprendizaje;
-using SV.SharedMain.DTO.Export;
 using Microsoft.Extensions.Localization;
 
 namespace SV.Client.Pages.Alumno.Matriculas
@@ -59,7 +54,7 @@ namespace SV.Client.Pages.Alumno.Matriculas
 		protected override void BuildRenderTree(RenderTreeBuilder builder)
 		{
 			builder.OpenComponent<GAPElement<MatriculasPlanDTO>>(0);
-			builder.AddComponentParameter(1, "Item", Plan);
+			builder.AddComponentParameter(1, "Element", Plan);
 			// The lambda's plan argument is ignored and the Plan property is used instead.
 			// Plan.Descripcion and Plan.Asignaturas therefore throw if the template runs while
 			// Plan is null.
@@ -78,8 +73,8 @@ namespace SV.Client.Pages.Alumno.Matriculas
 				{
 					cardBody.OpenComponent<GAPListado<MatriculasAsignaturaDTO>>(11);
 					cardBody.AddComponentParameter(12, "Items", Plan.Asignaturas);
-					cardBody.AddComponentParameter(13, "Class", "mb-4");
-					cardBody.AddComponentParameter(14, "ChildContent", (RenderFragment)(listado =>
+					cardBody.AddComponentParameter(13, "class", "mb-4");
+					cardBody.AddComponentParameter(14, "ContentTemplate", (RenderFragment)(listado =>
 					{
 						listado.OpenComponent<RadzenDataGrid<MatriculasAsignaturaDTO>>(15);
 						listado.AddComponentParameter(16, "ColumnWidth", "150px");

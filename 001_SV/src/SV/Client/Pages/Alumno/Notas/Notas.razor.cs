@@ -8,19 +8,14 @@ using Blazored.SessionStorage;
 using Radzen;
 using Radzen.Blazor;
 
-using SV.SharedMain.DTO.Models.Entidad.Identidad;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
 using SV.SharedMain.DTO.Comun;
-using SV.SharedMain.Utils;
 
 using SV.Client.Services;
 
 using SV.Client.Shared;
 using SV.Client.Shared.Alumno;
 using SV.Client.Shared.GAPComponents;
-using SV.Client.Shared.Matriculas;
-using SV.Client.Shared.PlanesAprendizaje;
-using SV.SharedMain.Enum;
 
 using Microsoft.Extensions.Localization;
 using Microsoft.AspNetCore.Components.Authorization;

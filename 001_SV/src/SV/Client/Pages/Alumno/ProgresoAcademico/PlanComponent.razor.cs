@@ -4,7 +4,6 @@ using Radzen;
 using SV.Client.Services;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.Progreso;
-using SV.SharedMain.DTO.Salida;
 
 namespace SV.Client.Pages.Alumno.ProgresoAcademico
 {

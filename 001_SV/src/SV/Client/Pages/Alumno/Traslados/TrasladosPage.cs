@@ -1,5 +1,4 @@
 using Component;
-using Component.Resources;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -7,6 +6,7 @@ using Microsoft.Extensions.Localization;
 using Radzen;
 using Radzen.Blazor;
 using SV.Client.Services;
+using SV.Client.Shared.GAPComponents;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Entidad.Traslados;
 
@@ -66,13 +66,13 @@ namespace SV.Client.Pages.Alumno.Traslados
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<GAPListado<TrasladosTrasladoDTO>>(0);
-            builder.AddComponentParameter(1, "Data", datos);
+            builder.AddComponentParameter(1, "Items", datos);
             builder.AddComponentParameter(2, "Title", (string)Loc["Mis Traslados"]);
-            builder.AddComponentParameter(3, "Size", "H1");
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
+            builder.AddComponentParameter(3, "TitleSize", "H1");
+            builder.AddAttribute(4, "ContentTemplate", (RenderFragment)(content =>
             {
                 // Enumerates datos directly, so while it is null this relies on GAPListado not
-                // rendering ChildContent.
+                // rendering ContentTemplate.
                 foreach (TrasladosTrasladoDTO item in datos)
                 {
                     content.OpenComponent<RadzenCard>(5);
