@@ -5,6 +5,7 @@ using Microsoft.Extensions.Localization;
 using Radzen;
 using Radzen.Blazor;
 using SV.Client.Services;
+using SV.Client.Shared.GAPComponents;
 using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Models.Entidad.CreditosReconocidos;
 
