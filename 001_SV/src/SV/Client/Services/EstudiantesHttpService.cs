@@ -154,23 +154,13 @@ namespace SV.Client.Services
         }
 
         /// <summary>
-        /// Downloads by full page navigation, not through HttpClient, so the bearer token has to
-        /// travel in the query string as access_token. response_type asks the server for a
-        /// spreadsheet instead of JSON.
+        /// Fetches the teachers' list with the signed-in user's cookie, asking the server with
+        /// response_type for a spreadsheet instead of JSON, and saves it as profesores.xlsx.
         /// </summary>
         public async Task DownloadProfesoresExcel(int tipoDocumento, string documento)
         {
-            // This throws NullReferenceException when no Authorization header has been set yet,
-            // because nothing guards against null here.
-            var tokenValue = _httpClient.DefaultRequestHeaders.Authorization;
-            string token = tokenValue.Parameter;
-
-            string path = $"api/estudiantes/{tipoDocumento}/{documento}/profesores";
-            var uri = new Uri(baseUri, path + "?response_type=application/ms-excel&access_token=" + token);
-
-            // forceLoad true makes the browser request the URL directly, so it receives the file
-            // as a download instead of Blazor routing it.
-            _navigationManager.NavigateTo(uri.AbsoluteUri ?? "", true);
+            string path = $"api/estudiantes/{tipoDocumento}/{documento}/profesores?response_type=application/ms-excel";
+            await _JSRuntime.InvokeVoidAsync("secureDownloadFromUrl", new { path, filename = "profesores.xlsx" });
         }
 
         #region MI PLAN, MI HORARIO

@@ -84,7 +84,8 @@ namespace SV.Client.Pages.Alumno.DatosPersonales
             builder.AddAttribute(9, "class", "rounded float-left mr-3");
             builder.AddAttribute(10, "style", "width:250px");
             // base64Imagen first holds the default profile image and is then replaced by the
-            // fetched photo. The data URI always declares PNG, whatever the content is.
+            // fetched photo, when there is one. The data URI always declares PNG, whatever the
+            // content is.
             builder.AddAttribute(11, "src", "data:image/png;base64," + base64Imagen);
             builder.CloseElement();
             builder.CloseElement();
@@ -295,12 +296,12 @@ namespace SV.Client.Pages.Alumno.DatosPersonales
         }
 
         /// <summary>
-        /// Runs the whole load through Task.Run. CargarDatosAsync calls StateHasChanged on its own,
-        /// before the fetch and after it.
+        /// CargarDatosAsync calls StateHasChanged on its own, before the fetch and after it, so it
+        /// runs on the renderer's dispatcher.
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            await Task.Run(CargarDatosAsync);
+            await CargarDatosAsync();
         }
 
         private async Task CargarDatosAsync()
@@ -316,7 +317,7 @@ namespace SV.Client.Pages.Alumno.DatosPersonales
 
             // The photo is requested before the document check, so this request goes out even when
             // there is no valid document type or number.
-            base64Imagen = await serviceCommon.GetFotoBase64Async(tipodocumento, documento);
+            base64Imagen = await serviceCommon.GetFotoBase64Async(tipodocumento, documento) ?? base64Imagen;
 
             // A document type above zero and a non-empty number are both needed. Otherwise no data
             // is requested and datos stays null.

@@ -14,6 +14,8 @@ using SV.SharedMain.DTO.Models.Entidad.Matriculas;
 using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
 
 using System.Linq.Expressions;
+using Microsoft.JSInterop;
+using MiniExcelLibs;
 
 using SV.Client.Services;
 
@@ -38,6 +40,7 @@ namespace SV.Client.Pages.Alumno.Matriculas
 		[Inject] private WeldaFenHttpService service { get; set; }
 		[Inject] private NotificationService NotificationService { get; set; }
 		[Inject] private StateContainerService currentState { get; set; }
+		[Inject] private IJSRuntime js { get; set; } = null!;
 
 		#endregion
 
@@ -148,6 +151,28 @@ namespace SV.Client.Pages.Alumno.Matriculas
 		}
 
 		/// <summary>
+		/// Saves the subjects of the plan on screen as a spreadsheet, one row per subject.
+		/// </summary>
+		private async Task ExportExcel()
+		{
+			if (SelectedPlan?.Asignaturas == null) return;
+			var filas = SelectedPlan.Asignaturas.Select(a => new MatriculaExportDTO
+			{
+				Curso = SelectedCurso?.Descripcion,
+				Plan = SelectedPlan.Descripcion,
+				Codigo = a.Id,
+				Asignatura = a.Descripcion,
+				Creditos = a.Creditos,
+				Tipo = a.Tipo,
+				Convocatorias = a.Convocatorias,
+				Matriculas = a.Matriculas,
+			});
+			using var stream = new MemoryStream();
+			stream.SaveAs(filas);
+			await js.InvokeVoidAsync("downloadFromBase64", new { Content = Convert.ToBase64String(stream.ToArray()), FileName = "matriculas.xlsx", MimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" });
+		}
+
+		/// <summary>
 		/// One GAPListado wraps everything: a card with the year and plan dropdowns, then a card
 		/// with the detail for SelectedPlan.
 		/// </summary>
@@ -223,6 +248,8 @@ namespace SV.Client.Pages.Alumno.Matriculas
 				}));
 				listado.CloseComponent();
 			}));
+			builder.AddComponentParameter(45, "OnDownloadClick", EventCallback.Factory.Create(this, ExportExcel));
+			builder.AddComponentParameter(46, "DownloadText", Loc["Descargar"].Value);
 			builder.CloseComponent();
 		}
 
