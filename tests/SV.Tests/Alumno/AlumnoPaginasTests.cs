@@ -154,5 +154,21 @@ public class AlumnoPaginasTests : PaginaTest
         await ComoAsync("lgarcia");
         var cut = RenderPagina<DatosPersonalesPage>();
         cut.WaitForAssertion(() => Assert.Contains("281234567840", cut.Markup));
+
+        await Guardar(cut, "");
+        cut.WaitForAssertion(() => Assert.Contains("The Nº de Seguridad social field is required.", cut.Markup));
+        await Guardar(cut, "411020304021");
+        cut.WaitForAssertion(() => Assert.Contains("Registro guardado", Services.GetRequiredService<NotificationService>().Messages.Select(m => m.Detail)));
+
+        var recargada = RenderPagina<DatosPersonalesPage>();
+        recargada.WaitForAssertion(() => Assert.Contains("411020304021", recargada.Markup));
+    }
+
+    private static async Task Guardar(IRenderedComponent<Microsoft.AspNetCore.Components.Authorization.CascadingAuthenticationState> cut, string nuss)
+    {
+        var editar = cut.FindAll("button").FirstOrDefault(b => b.TextContent.Contains("Editar"));
+        if (editar != null) await cut.InvokeAsync(() => editar.Click());
+        await cut.InvokeAsync(() => cut.FindAll("input").Single(i => !i.HasAttribute("disabled")).Change(nuss));
+        await cut.InvokeAsync(() => cut.Find("form:last-of-type").Submit());
     }
 }
