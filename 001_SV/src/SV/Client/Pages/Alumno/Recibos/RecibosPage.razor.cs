@@ -21,6 +21,7 @@ public partial class RecibosPage
     #region Attribs
     private List<RecibosReciboDTO> recibos; //Lista de recibos
     List<RecibosCursoDTO> cursos { get; set; }
+    string id_curso; //Curso elegido en el desplegable
     #endregion
     #region Public Functions
     protected override async Task OnInitializedAsync()
@@ -47,6 +48,7 @@ public partial class RecibosPage
                 var selectedCurso = cursos?.FirstOrDefault();
                 if (selectedCurso != null)
                 {
+                    id_curso = selectedCurso.Id;
                     recibos = selectedCurso.Recibos;
                 }
             }
