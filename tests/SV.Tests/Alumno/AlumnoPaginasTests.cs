@@ -124,6 +124,7 @@ public class AlumnoPaginasTests : PaginaTest
     public async Task ProgresoResumen_totals_each_type_with_gained_plus_pending()
     {
         await ComoAsync("lgarcia");
+        JSInterop.Setup<Radzen.Blazor.Rendering.Rect>("Radzen.createGauge", _ => true).SetResult(new() { Width = 300, Height = 300 });
         var cut = Render<ProgresoResumenComponent>();
         cut.WaitForAssertion(() => Assert.Contains("Grado en Matemáticas", cut.Markup));
         var fila = cut.FindAll("tr").First(tr => tr.TextContent.Contains("OBLIGATORIA"));
