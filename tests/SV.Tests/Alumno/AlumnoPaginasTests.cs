@@ -84,6 +84,9 @@ public class AlumnoPaginasTests : PaginaTest
         var cut = RenderPagina<TrasladosPage>();
         cut.WaitForAssertion(() => Assert.Contains("Universidad de Córdoba", cut.Markup));
         Assert.Contains("Universidad de Granada", cut.Markup);
+        await cut.InvokeAsync(() => cut.Find(".rz-panel-titlebar a, .rz-panel-titlebar button").Click());
+        Assert.Contains("Física I", cut.Markup);
+        Assert.Contains("NOTABLE (7.5)", cut.Markup);
     }
 
     [Fact]
@@ -93,6 +96,8 @@ public class AlumnoPaginasTests : PaginaTest
         var cut = RenderPagina<RecibosPage>();
         cut.WaitForAssertion(() => Assert.Contains("R25-0002", cut.Markup));
         Assert.DoesNotContain("R24-0107", cut.Markup);
+        await cut.InvokeAsync(() => cut.Find(".rz-row-toggler").Click());
+        Assert.Contains("Domiciliación", cut.Markup);
     }
 
     [Fact]
