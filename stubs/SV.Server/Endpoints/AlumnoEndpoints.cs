@@ -6,6 +6,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Security.Claims;
 using MiniExcelLibs;
 using SV.SharedMain.DTO.Comun;
+using SV.SharedMain.DTO.Models.Entidad;
 using SV.SharedMain.DTO.Models.Entidad.DatosPersonales;
 using SV.SharedMain.DTO.Models.Entidad.Progreso;
 using SV.SharedMain.DTO.Models.Entidad.Progreso.Resumen;
@@ -31,22 +32,7 @@ public static class AlumnoEndpoints
 
         // response_type=application/ms-excel gives the same rows as a spreadsheet.
         estudiantes.MapGet("{tipo:int}/{documento}/profesores", (int tipo, string documento, string? response_type, ClaimsPrincipal user, Store store) =>
-        {
-            var respuesta = Leer(store, user, tipo, documento, e => e.Profesores.ToList());
-            if (response_type != "application/ms-excel" || respuesta is not IValueHttpResult { Value: List<SV.SharedMain.DTO.Models.Entidad.EstudianteProfesorDTO> profesores })
-                return respuesta;
-            var filas = profesores.Select(p => new
-            {
-                Nombre = p.nombre,
-                Apellido1 = p.apellido1,
-                Apellido2 = p.apellido2,
-                Email = p.email,
-                Asignaturas = string.Join(", ", (p.Asignaturas ?? []).Select(a => $"{a.cod_asignatura} - {a.des_asignatura}")),
-            });
-            var excel = new MemoryStream();
-            excel.SaveAs(filas);
-            return Results.File(excel.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "profesores.xlsx");
-        });
+            Leer(store, user, tipo, documento, e => response_type == "application/ms-excel" ? Excel(e.Profesores) : (object)e.Profesores.ToList()));
 
         estudiantes.MapGet("{documento}/estudios", (string documento, ClaimsPrincipal user, Store store) =>
             Leer(store, user, null, documento, e => e.Estudios.ToList()));
@@ -87,15 +73,32 @@ public static class AlumnoEndpoints
     }
 
     /// <summary>
-    /// Runs leer on the student's record under the store's lock: 403 when the caller is neither that
-    /// student nor an admin, 404 when there is no such record or leer finds nothing.
+    /// Runs leer on the student's record under the store's lock and answers what it returns (as JSON
+    /// unless it is already a result): 403 when the caller is neither that student nor an admin, 404
+    /// when there is no such record or leer finds nothing.
     /// </summary>
     private static IResult Leer<T>(Store store, ClaimsPrincipal user, int? tipo, string documento, Func<Expediente, T> leer)
     {
         bool propio = user.FindFirst("documento")?.Value == documento
             && (tipo == null || user.FindFirst("tipo_documento")?.Value == tipo.ToString());
         if (!propio && !user.IsInRole("admin")) return Results.Forbid();
-        return store.Con(s => s.Expediente(tipo, documento) is { } e && leer(e) is { } valor ? Results.Ok(valor) : Results.NotFound());
+        return store.Con(s => s.Expediente(tipo, documento) is { } e && leer(e) is { } valor ? valor as IResult ?? Results.Ok(valor) : Results.NotFound());
+    }
+
+    /// <summary>The teachers as a spreadsheet, one row each with the subjects they teach the student.</summary>
+    private static IResult Excel(List<EstudianteProfesorDTO> profesores)
+    {
+        var filas = profesores.Select(p => new
+        {
+            Nombre = p.nombre,
+            Apellido1 = p.apellido1,
+            Apellido2 = p.apellido2,
+            Email = p.email,
+            Asignaturas = string.Join(", ", (p.Asignaturas ?? []).Select(a => $"{a.cod_asignatura} - {a.des_asignatura}")),
+        });
+        var excel = new MemoryStream();
+        excel.SaveAs(filas);
+        return Results.File(excel.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "profesores.xlsx");
     }
 
     /// <summary>
