@@ -32,6 +32,7 @@ app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
 app.MapAdministradorEndpoints();
 app.MapUGAEndpoints();
+app.MapAlumnoEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());
