@@ -32,6 +32,9 @@ app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
 app.MapCommonEndpoints();
 app.MapPDIEndpoints();
+app.MapAdministradorEndpoints();
+app.MapUGAEndpoints();
+app.MapAlumnoEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());
@@ -39,7 +42,7 @@ app.MapFallbackToFile("index.html");
 
 app.Run();
 
-static bool EsApi(HttpRequest request) => request.Path.StartsWithSegments("/api");
+static bool EsApi(HttpRequest request) => request.Path.Value!.StartsWith("/api");
 
 static Task Estado(HttpResponse response, int status)
 {

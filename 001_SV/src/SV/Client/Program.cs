@@ -41,6 +41,7 @@ namespace SV.Client
             services.AddScoped<WeldaFenPDIHttpService>();
             services.AddScoped<RolesOdataService>();
             services.AddScoped<UsersOdataService>();
+            services.AddScoped<WeldaFenHttpService>();
             services.AddRadzenComponents();
             services.AddBlazoredLocalStorage();
             services.AddBlazoredSessionStorage();

@@ -1,5 +1,4 @@
-using Component;
-using Component.Resources;
+using SV.Client.Shared.GAPComponents;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
