@@ -14,6 +14,8 @@ using SV.SharedMain.DTO.Models.Entidad.CampuweldaFen;
 using SV.SharedMain.DTO.Models.Entidad.Encuestas;
 using SV.SharedMain.DTO.Models.Entidad.Estadisticas;
 using SV.SharedMain.DTO.Models.Entidad.Notas;
+using SV.SharedMain.DTO.Models.Entidad.Progreso;
+using SV.SharedMain.DTO.Models.Entidad.Progreso.Resumen;
 using TALDALIO.GAP.DTO.Auth;
 using CursoDTO = SV.SharedMain.DTO.Models.Entidad.Actas.CursoDTO;
 using AsignaturaDTO = SV.SharedMain.DTO.Models.Entidad.Actas.AsignaturaDTO;
@@ -100,13 +102,18 @@ public static class PDIEndpoints
                 return tutela ? await next(ctx) : Results.NotFound();
             });
 
-        // The tutee's years, grades and plans come from the lines of every grade report.
-        tutorado.MapGet("cursos", (string alumno_documento, Store store) => store.Con(s =>
-            LineasAlumno(s, alumno_documento).Select(l => l.acta.Curso).DistinctBy(c => c.Id)
-                .Select(c => new SV.SharedMain.DTO.Models.Entidad.WeldaFen.CursoDTO { Id = c.Id, Descripcion = c.Descripcion }).ToList()));
+        // A tutee with a record in the store (Store.Alumno) is read from it, as the student sees
+        // it; any other tutee's years and grades come from the lines of every grade report.
+        tutorado.MapGet("cursos", (int alumno_tipo_documento, string alumno_documento, Store store) => store.Con(s =>
+            s.Expediente(alumno_tipo_documento, alumno_documento) is { } expediente
+                ? expediente.Notas.Select(c => new SV.SharedMain.DTO.Models.Entidad.WeldaFen.CursoDTO { Id = c.Id, Descripcion = c.Descripcion, activo = c.activo, f_inicio = c.f_inicio, f_fin = c.f_fin }).ToList()
+                : LineasAlumno(s, alumno_documento).Select(l => l.acta.Curso).DistinctBy(c => c.Id)
+                    .Select(c => new SV.SharedMain.DTO.Models.Entidad.WeldaFen.CursoDTO { Id = c.Id, Descripcion = c.Descripcion }).ToList()));
 
-        tutorado.MapGet("cursos/{id_curso}/notas", (string alumno_documento, string id_curso, Store store) => store.Con(s =>
+        tutorado.MapGet("cursos/{id_curso}/notas", (int alumno_tipo_documento, string alumno_documento, string id_curso, Store store) => store.Con(s =>
         {
+            if (s.Expediente(alumno_tipo_documento, alumno_documento) is { } expediente)
+                return expediente.Notas.FirstOrDefault(c => c.Id == id_curso) is { } curso ? Results.Ok(curso) : Results.NotFound();
             var lineas = LineasAlumno(s, alumno_documento).Where(l => l.acta.Curso.Id == id_curso).ToList();
             if (lineas.Count == 0) return Results.NotFound();
             return Results.Ok(new NotasCursoDTO
@@ -135,8 +142,10 @@ public static class PDIEndpoints
             });
         }));
 
-        tutorado.MapGet("progresoresumen", (string alumno_documento, Store store) => store.Con(s =>
-            s.ProgresosAlumnos.Where(p => p.documento == alumno_documento).Select(p => p.plan).ToList()));
+        tutorado.MapGet("progresoresumen", (int alumno_tipo_documento, string alumno_documento, Store store) => store.Con(s =>
+            s.Expediente(alumno_tipo_documento, alumno_documento) is { } expediente
+                ? expediente.Progreso.Select(Resumen).ToList()
+                : s.ProgresosAlumnos.Where(p => p.documento == alumno_documento).Select(p => p.plan).ToList()));
         #endregion
 
         #region Tutorías
@@ -380,6 +389,29 @@ public static class PDIEndpoints
             c.CertificadoNivel2 ??= c.CertificadoUso;
             return c;
         });
+
+    /// <summary>
+    /// A plan's credits per subject type from its summary rows, the plan's totals adding every type
+    /// but "Total" (the summary the student's own page reads from api/weldafen/.../progresoresumen).
+    /// </summary>
+    private static ProgresoResumenPlanDTO Resumen(ProgresoPlanDTO plan)
+    {
+        static int Creditos(string? texto) => (int)Math.Round(decimal.TryParse(texto, CultureInfo.InvariantCulture, out var valor) ? valor : 0);
+        var tipos = (plan.InformacionResumida ?? []).Select(i => new ProgresoResumenItemDTO
+        {
+            Descripcion = i.Tipo,
+            CreditosRequeridos = Creditos(i.CreditosRequeridos),
+            CreditosConseguidos = Creditos(i.CreditosConseguidos),
+            CreditosPendientes = Creditos(i.CreditosPendientes),
+        }).ToList();
+        var sinTotal = tipos.Where(t => t.Descripcion != "Total").ToList();
+        return new ProgresoResumenPlanDTO
+        {
+            Id = plan.Id, Descripcion = plan.Descripcion, Tipos = tipos,
+            CreditosConseguidos = sinTotal.Sum(t => t.CreditosConseguidos),
+            CreditosPendientes = sinTotal.Sum(t => t.CreditosPendientes),
+        };
+    }
 
     /// <summary>The person with the photo of the store, as the tutee list shows it.</summary>
     private static PersonaBaseDTO Copia(PersonaBaseDTO a, string? foto) => new()

@@ -55,13 +55,12 @@ public class PDIPaginasTests : PaginaTest
     public async Task Tutorados_lists_my_tutees() { await ComoAsync("jmartin"); Muestra<TutoradosPage>("Ortega", "Navarro"); }
 
     [Fact]
-    public async Task Tutorado_detail_shows_the_tutees_grades()
+    public async Task Tutorado_detail_shows_the_tutees_own_grades()
     {
         await ComoAsync("jmartin");
-        var lucia = new PersonaBaseDTO { tipo_documento = 1, documento = "12345678Z", nombre = "Lucía" };
-        var cut = Render<TutoradoComponent>(p => p.Add(c => c.Tutorado, lucia));
-        cut.WaitForAssertion(() => Assert.Contains("Cálculo", cut.Markup), TimeSpan.FromSeconds(10));
-        Assert.Contains("Notable", cut.Markup);
+        var marc = new PersonaBaseDTO { tipo_documento = 5, documento = "X1234567L", nombre = "Marc" };
+        var cut = Render<TutoradoComponent>(p => p.Add(c => c.Tutorado, marc));
+        cut.WaitForAssertion(() => Assert.Contains("Microeconomía", cut.Markup), TimeSpan.FromSeconds(10));
     }
 
     [Fact]
