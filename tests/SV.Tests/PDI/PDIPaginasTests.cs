@@ -43,7 +43,14 @@ public class PDIPaginasTests : PaginaTest
     public async Task DatosPersonales_shows_my_post() { await ComoAsync("jmartin"); Muestra<DatosPersonalesPage>("Profesor Titular de Universidad", "Escuela Politécnica"); }
 
     [Fact]
-    public async Task Encuestas_shows_my_subject_surveys() { await ComoAsync("jmartin"); Muestra<EncuestasPage>("Explica con claridad", "Física General"); }
+    public async Task Encuestas_shows_my_subject_surveys_of_the_chosen_year()
+    {
+        await ComoAsync("jmartin");
+        var cut = RenderPagina<EncuestasPage>();
+        cut.WaitForAssertion(() => Assert.Contains("Explica con claridad", cut.Markup), TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain("Física General", cut.Markup);
+        Assert.Equal("2025/2026", cut.FindAll(".rz-dropdown-label")[0].TextContent.Trim());
+    }
 
     [Fact]
     public async Task Estadisticas_shows_the_first_course_of_my_newest_year() { await ComoAsync("jmartin"); Muestra<EstadisticasPage>("ALG-2025", "FIS-2025"); }

@@ -347,8 +347,8 @@ namespace SV.Client.Pages.PDI.Encuestas {
                             b4.AddComponentParameter(21, "LabelClass", "fw-bold");
                             b4.AddComponentParameter(22, "ShowRequired", false);
                             b4.AddComponentParameter(23, "Options", (IEnumerable<CursoDTO>)cursos);
-                            b4.AddComponentParameter(24, "TextProperty", "Id");
-                            b4.AddComponentParameter(25, "ValueProperty", "Descripcion");
+                            b4.AddComponentParameter(24, "TextProperty", "Descripcion");
+                            b4.AddComponentParameter(25, "ValueProperty", "Id");
                             // Change reloads the whole year, while ValueChanged only keeps
                             // selectedCurso in sync for two-way binding.
                             b4.AddComponentParameter(26, "Change", EventCallback.Factory.Create<string>(this, args => CargarEncuestas(args)));
