@@ -19,6 +19,9 @@ namespace SV.Tests.PDI;
 /// <summary>Each teaching-staff page signed in as jmartin shows his data and not asanchez's.</summary>
 public class PDIPaginasTests : PaginaTest
 {
+    // The charts ask the browser for their size.
+    public PDIPaginasTests() => JSInterop.Setup<Radzen.Blazor.Rendering.Rect>("Radzen.createChart", _ => true).SetResult(new() { Width = 600, Height = 300 });
+
     private void Muestra<TPagina>(string suyo, string ajeno) where TPagina : IComponent
     {
         var cut = RenderPagina<TPagina>();
@@ -37,7 +40,13 @@ public class PDIPaginasTests : PaginaTest
     }
 
     [Fact]
-    public async Task CVAsignaturas_lists_my_subjects_of_the_active_course() { await ComoAsync("jmartin"); Muestra<CVAsignaturasPage>("Cálculo", "Mecánica"); }
+    public async Task CVAsignatura_shows_its_pending_groups_and_virtual_courses()
+    {
+        await ComoAsync("jmartin");
+        var cut = Render<CVAsignaturaComponent>(p => p.Add(c => c.CodigoAsignatura, "102").Add(c => c.CursoActivo, "2026-27"));
+        cut.WaitForAssertion(() => Assert.Contains("Cálculo 2026-27", cut.Markup), TimeSpan.FromSeconds(10));
+        Assert.Contains("Grupo B2", cut.Markup);
+    }
 
     [Fact]
     public async Task DatosPersonales_shows_my_post() { await ComoAsync("jmartin"); Muestra<DatosPersonalesPage>("Profesor Titular de Universidad", "Escuela Politécnica"); }
@@ -95,6 +104,8 @@ public class PDIPaginasTests : PaginaTest
 
         var nueva = Render<TutoriaComponent>(p => p.Add(c => c.Value, Tutoria("5")));
         nueva.Find("form").Submit();
+        var avisos = Services.GetRequiredService<Radzen.NotificationService>().Messages;
+        nueva.WaitForAssertion(() => Assert.Contains(avisos, m => m.Detail == "Registro guardado"), TimeSpan.FromSeconds(10));
 
         var lista = RenderPagina<TutoriasPage>();
         lista.WaitForAssertion(() => Assert.Contains("Viernes", lista.Markup), TimeSpan.FromSeconds(10));
