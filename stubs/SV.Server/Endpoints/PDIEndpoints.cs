@@ -73,7 +73,7 @@ public static class PDIEndpoints
         porDocumento.MapGet("horario", (string documento, Store store) => store.Con(s => Periodos(s, documento)));
 
         porDocumento.MapGet("horario/ical", (string documento, Store store) =>
-            Results.Text(ICal(store.Con(s => Periodos(s, documento))), "text/calendar; charset=utf-8"));
+            Results.File(Encoding.UTF8.GetBytes(ICal(store.Con(s => Periodos(s, documento)))), "text/calendar; charset=utf-8", "horario.ics"));
         #endregion
 
         #region Tutorados
