@@ -271,7 +271,7 @@ namespace SV.Client.Pages.PDI.Horario
         void OnSlotRender(SchedulerSlotRenderEventArgs args)
         {
             // Highlight today in month view
-            if (args.View.Text == "Month" && args.Start.Date == DateTime.Today)
+            if (args.View.Text == Loc["Mes"].Value && args.Start.Date == DateTime.Today)
             {
                 args.Attributes["style"] = "background: rgba(255,220,40,.2);";
             }
@@ -283,7 +283,7 @@ namespace SV.Client.Pages.PDI.Horario
             }
 
             // Highlight working hours (9-22)
-            if ((args.View.Text == "Week" || args.View.Text == "Day") &&
+            if ((args.View.Text == Loc["Semana"].Value || args.View.Text == Loc["Día"].Value) &&
                 args.Start.DayOfWeek != DayOfWeek.Saturday &&
                 args.Start.DayOfWeek != DayOfWeek.Sunday &&
                 args.Start.Hour > 8 && args.Start.Hour < 22)
