@@ -122,7 +122,7 @@ public class TutoradosPage : ComponentBase
             builder.AddAttribute(43, "Columns", (RenderFragment)(columnas =>
             {
                 columnas.OpenComponent<RadzenDataGridColumn<PersonaBaseDTO>>(44);
-                columnas.AddComponentParameter(45, "Property", "Foto");
+                columnas.AddComponentParameter(45, "Property", "foto");
                 columnas.AddComponentParameter(46, "Title", Loc["Foto"].Value);
                 columnas.AddComponentParameter(47, "Filterable", false);
                 columnas.AddComponentParameter(48, "Sortable", false);
