@@ -109,7 +109,7 @@ public class AdministradorPaginasTests : PaginaTest
         pagina.WaitForAssertion(() => Assert.Contains("Uso de la imagen en clases grabadas", pagina.Markup));
         var imagen = pagina.FindComponents<RadzenSwitch>()[1];
         Assert.False(imagen.Instance.Value);
-        imagen.Find("div").Click();
+        imagen.Find(".rz-switch").Click();
 
         var recarga = RenderPagina<MisClausulasPage>();
         recarga.WaitForAssertion(() => Assert.True(recarga.FindComponents<RadzenSwitch>()[1].Instance.Value));

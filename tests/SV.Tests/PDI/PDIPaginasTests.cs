@@ -82,7 +82,7 @@ public class PDIPaginasTests : PaginaTest
     [Fact]
     public async Task Home_widgets_show_the_certificates_of_my_courses() { await ComoAsync("jmartin"); Muestra<EstadisticasCertificadosCursos>("CAL-2025", "MEC-2025"); }
 
-    [Fact(Skip = "RadzenScheduler 4.32.7 needs System.Linq.Dynamic.Core 1.3.x; with 1.7.4 its appointments throw MissingMethodException")]
+    [Fact]
     public async Task Horario_shows_this_weeks_slots_and_downloads_the_ical()
     {
         await ComoAsync("jmartin");
