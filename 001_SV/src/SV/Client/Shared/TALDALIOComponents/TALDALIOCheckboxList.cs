@@ -323,7 +323,7 @@ public class TALDALIOCheckboxList<TValue, TOption> : InputBase<List<TValue>>
             builder.OpenElement(4, "p");
             builder.AddAttribute(5, "class", "font-weight-bold");
             builder.AddContent(6, FormatValueAsString(Value));
-            builder.AddContent(7, "&nbsp;");
+            builder.AddMarkupContent(7, "&nbsp;");
             builder.CloseElement();
 
             builder.CloseElement();
