@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using SV.SharedMain.Common.Helpers;
 
 namespace SV.Client.Shared
 {

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Radzen;
 using TALDALIO.GAP.Client.Helpers;
-using TALDALIO.GAP.Client.Helpers.Interfaces;
 
 namespace SV.Client.Shared.GAPComponents;
 

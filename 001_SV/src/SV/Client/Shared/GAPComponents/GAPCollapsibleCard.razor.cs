@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using System;
 using System.Net.Http.Json;
 using TALDALIO.GAP.Client.Helpers;
-using TALDALIO.GAP.Client.Helpers.Interfaces;
 
 namespace SV.Client.Shared.GAPComponents;
 

@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Radzen;
 using Radzen.Blazor;
-using SV.Client.Helpers;
 using TALDALIO.GAP.Client.Helpers;
 
 namespace SV.Client.Shared.GAPComponents {

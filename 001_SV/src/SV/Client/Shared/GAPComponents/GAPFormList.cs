@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Radzen;
 using Radzen.Blazor;
-using SV.Client.Helpers;
 using System.Reflection;
 
 namespace SV.Client.Shared.GAPComponents {
