@@ -60,4 +60,15 @@ public class StartTests : PaginaTest
         var cut = RenderPagina<Authentication>(p => p.Add(a => a.Action, "close"));
         cut.WaitForAssertion(() => Assert.Equal("pgomez", estado.GetUsuarioUID()));
     }
+
+    [Fact]
+    public async Task Home_PlacesTheWidgetsOfTheUsersRole()
+    {
+        await ComoAsync("lgarcia");
+        JSInterop.Setup<Radzen.Blazor.Rendering.Rect>("Radzen.createGauge", _ => true).SetResult(new() { Width = 300, Height = 300 });
+        var cut = RenderPagina<SV.Client.Pages.Index>();
+        cut.WaitForAssertion(() => Assert.Contains("Grado en Matemáticas", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Campus virtual", cut.Markup));
+        Assert.DoesNotContain("Estadísticas de accesos", cut.Markup);
+    }
 }
