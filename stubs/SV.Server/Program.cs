@@ -30,6 +30,7 @@ app.UseAuthorization();
 app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
+app.MapConvocatoriasEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());
