@@ -55,7 +55,7 @@ namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias
 
             // Only five matches are fetched for the suggestion list.
             var response = await usersService.GetUsersAsync(filter: filter,
-                       top: 5, expand: null, orderBy: null, skip: null, count: false);
+                       top: 5, expand: null, orderby: null, skip: null, count: false);
             if (response != null && response.Value != null && response.Value.Count() > 0)
             {
                 alumnos = response.Value.ToList();
