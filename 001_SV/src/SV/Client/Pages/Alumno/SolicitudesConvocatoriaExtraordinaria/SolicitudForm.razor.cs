@@ -67,13 +67,12 @@ namespace SV.Client.Pages.Alumno.SolicitudesConvocatoriaExtraordinaria
             // place and raise OnFieldChanged, which drives autosave.
             editContext = new(Datos!);
             editContext.OnFieldChanged += EditContext_OnFieldChanged;
-            List<Task> tasks = new();
-            tasks.Add(Task.Run(() => CargarConvocatorias()));
-            tasks.Add(Task.Run(() => CargarMotivos()));
-            tasks.Add(Task.Run(() => CargarAsignaturasAgotadas()));
-            tasks.Add(Task.Run(() => CargarPlanesAgotados()));
-            tasks.Add(Task.Run(() => CargarConvocatoriasEvaluar()));
-            Task.WaitAll(tasks.ToArray());
+            // The loaders are async void on the renderer's context: each repaints once its list lands.
+            CargarConvocatorias();
+            CargarMotivos();
+            CargarAsignaturasAgotadas();
+            CargarPlanesAgotados();
+            CargarConvocatoriasEvaluar();
         }
 
         protected void EditContext_OnFieldChanged(object? sender, FieldChangedEventArgs e)

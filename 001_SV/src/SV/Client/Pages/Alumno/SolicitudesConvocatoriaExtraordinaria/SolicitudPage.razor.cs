@@ -42,7 +42,7 @@ namespace SV.Client.Pages.Alumno.SolicitudesConvocatoriaExtraordinaria
             // The load is started without awaiting, so initialization finishes at once and the
             // markup shows the loading component while datos is null; CargarDatos calls
             // StateHasChanged itself to render the result.
-            Task.Run(CargarDatos);
+            CargarDatos();
         }
         private async void CargarDatos()
         {

@@ -394,7 +394,7 @@ namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias.Solicitudes
             // Calls a JS function named secureDownloadFromUrl, which must be defined on the host
             // page.
             await js.InvokeVoidAsync("secureDownloadFromUrl", new {
-                remoteUrl = url ?? "",
+                url = url ?? "",
                 fileName = "justificante_firma.pdf"
             });
         }

@@ -66,17 +66,14 @@ namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias.Solicitudes
 
 
         /// <summary>
-        /// Both lists are loaded first and then the saved filters are read, so the selects have
-        /// options when the restored ids are applied. The loaders are async void, so waiting on the
-        /// wrapping tasks only waits for each loader to reach its first await, not for its data to
-        /// arrive; each loader calls StateHasChanged itself once its list lands.
+        /// Both lists start loading first and then the saved filters are read. The loaders are
+        /// async void and run on the renderer's context, so each returns at its first await, not
+        /// when its data arrives; each loader calls StateHasChanged itself once its list lands.
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            List<Task> tasks = new List<Task>();
-            tasks.Add(Task.Run(() => CargarConvocatorias()));
-            tasks.Add(Task.Run(() => CargarEstados()));
-            Task.WaitAll(tasks.ToArray());
+            CargarConvocatorias();
+            CargarEstados();
             CargarFiltros();
         }
 
