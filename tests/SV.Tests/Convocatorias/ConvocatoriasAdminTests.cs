@@ -1,13 +1,36 @@
 using Bunit;
+using Radzen;
+using Radzen.Blazor;
 using SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias;
 using SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias.Solicitudes;
+using SV.Client.Shared.TALDALIOComponents;
+using SV.SharedMain.DTO.Models.Entidad.ConvocatoriasExtraordinarias;
+using TALDALIO.GAP.DTO.Auth;
+using Certificados = SV.Client.Pages.Administrador.PlantillasCertificados;
+using Emails = SV.Client.Pages.Administrador.PlantillasEmails;
 
 namespace SV.Tests.Convocatorias;
 
+/// <summary>The vice-rectorate's jobs (pgomez holds vicest) through the real pages and the stand-in.</summary>
 public class ConvocatoriasAdminTests : PaginaTest
 {
     [Fact]
-    public async Task Solicitudes_lista_las_enviadas_de_la_convocatoria()
+    public async Task Convocatoria_nueva_exige_descripcion_y_sale_en_la_lista()
+    {
+        await ComoAsync("pgomez");
+        var form = RenderPagina<ConvocatoriaForm>(p => p.Add(x => x.Value, new ConvocatoriaExtraordinariaDTO()));
+        form.WaitForAssertion(() => Assert.Contains("Curso 2026-27", form.Markup));
+        form.Find("form").Submit();
+        form.WaitForAssertion(() => Assert.Contains("Debe indicar un valor para Convocatoria", form.Markup));
+
+        form.Find("#txt_descripcion").Change("Convocatoria de prueba");
+        form.Find("form").Submit();
+        var lista = RenderPagina<ConvocatoriasExtraordinariasPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Convocatoria de prueba", lista.Markup));
+    }
+
+    [Fact]
+    public async Task Solicitudes_lista_las_enviadas_de_la_convocatoria_y_las_descarga()
     {
         await ComoAsync("pgomez");
         // The call and state chosen on an earlier visit, as the page saved them in sessionStorage.
@@ -17,5 +40,95 @@ public class ConvocatoriasAdminTests : PaginaTest
         cut.WaitForAssertion(() => Assert.Contains("Microeconomía", cut.Markup));
         Assert.Contains("Física", cut.Markup);
         Assert.DoesNotContain("Cálculo I", cut.Markup);
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("Descargar")).Click();
+        cut.WaitForState(() => JSInterop.Invocations["downloadFromBase64"].Count == 1);
+        var descarga = JSInterop.VerifyInvoke("downloadFromBase64");
+        Assert.Contains("solicitudes.xlsx", System.Text.Json.JsonSerializer.Serialize(descarga.Arguments[0]));
+    }
+
+    [Fact]
+    public async Task Estimar_solicitud_la_envia_a_firma_y_permite_cancelar_el_envio()
+    {
+        await ComoAsync("pgomez");
+        var dialogo = Render<RadzenDialog>();
+        var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, 2));
+        cut.WaitForAssertion(() => Assert.Contains("Estimar solicitud", cut.Markup));
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("Estimar solicitud")).Click();
+        dialogo.WaitForAssertion(() => Assert.Contains("Te dispones a estimar", dialogo.Markup));
+        dialogo.WaitForAssertion(() => Assert.Single(dialogo.FindComponents<TALDALIOPdfDocumentoViewer>()));
+        dialogo.FindAll("button").First(b => b.TextContent.Contains("Estimar")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Cancelar envío", cut.Markup));
+        Assert.Contains("estimada", cut.Markup);
+        Assert.DoesNotContain("Estimar solicitud", cut.Markup);
+    }
+
+    /// <summary>What the request page offers: resolving and editing while pending review, neither once resolved.</summary>
+    [Theory]
+    [InlineData(2, true)]
+    [InlineData(3, false)]
+    public async Task Solicitud_ofrece_resolver_y_editar_solo_pendiente_de_revision(int id, bool pendiente)
+    {
+        await ComoAsync("pgomez");
+        var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, id));
+        cut.WaitForAssertion(() => Assert.Contains("Datos Personales", cut.Markup));
+        Assert.Equal(pendiente, cut.Markup.Contains("Estimar solicitud"));
+        Assert.Equal(pendiente, cut.Markup.Contains("Denegar solicitud"));
+        Assert.Equal(pendiente, cut.FindAll("button").Any(b => b.TextContent.Contains("Editar")));
+        Assert.Equal(!pendiente, cut.Markup.Contains("Descargar justificante"));
+        Assert.DoesNotContain("Cancelar envío", cut.Markup);
+    }
+
+    [Fact]
+    public async Task Consulta_de_usuario_muestra_sus_asignaturas_y_planes_agotados()
+    {
+        await ComoAsync("pgomez");
+        var cut = RenderPagina<ConsultaUsuarioPage>();
+        var buscador = cut.FindComponent<TALDALIOAutocomplete<UsuarioDTO>>();
+        cut.WaitForAssertion(() => Assert.NotNull(buscador.Instance.Data));
+        await cut.InvokeAsync(() => buscador.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = "X1234567" }));
+        cut.WaitForAssertion(() => Assert.Single(buscador.Instance.Data ?? []));
+        await cut.InvokeAsync(() => buscador.Instance.ValueChanged.InvokeAsync(buscador.Instance.Data.Single()));
+
+        cut.FindAll("button").First(b => b.TextContent.Contains("Consultar")).Click();
+        cut.WaitForAssertion(() => Assert.Contains("Microeconomía", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Grado en Administración de Empresas", cut.Markup));
+        Assert.DoesNotContain("Cálculo I", cut.Markup);
+    }
+
+    [Fact]
+    public async Task Plantilla_de_certificado_se_ve_rellena_y_se_duplica()
+    {
+        await ComoAsync("pgomez");
+        var form = RenderPagina<Certificados.PlantillaForm>(p => p.Add(x => x.Id, 1));
+        form.WaitForAssertion(() => Assert.Contains("Solicitud 7 de Ana Ejemplo Prueba", form.Markup));
+
+        form.FindAll("button").First(b => b.TextContent.Contains("Duplicar")).Click();
+        form.WaitForAssertion(() => Assert.Contains("Guardar", form.Markup));
+        form.Find("form").Submit();
+        var lista = RenderPagina<Certificados.PlantillasPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Estimación de convocatoria de gracia - copia", lista.Markup));
+        Assert.Contains("Denegación de convocatoria de gracia", lista.Markup);
+    }
+
+    [Fact]
+    public async Task Plantilla_de_email_nueva_vacia_se_rechaza_y_editada_sale_en_la_lista()
+    {
+        await ComoAsync("pgomez");
+        var nueva = RenderPagina<Emails.PlantillaForm>();
+        nueva.WaitForAssertion(() => Assert.Contains("Guardar", nueva.Markup));
+        nueva.Find("form").Submit();
+        nueva.WaitForAssertion(() => Assert.Contains("Debe indicar un valor para Emisor", nueva.Markup));
+
+        var form = RenderPagina<Emails.PlantillaForm>(p => p.Add(x => x.Id, 1));
+        form.WaitForAssertion(() => Assert.Contains("Editar", form.Markup));
+        form.FindAll("button").First(b => b.TextContent.Contains("Editar")).Click();
+        form.Find("#txt_descripcion").Change("Acuse de recibo revisado");
+        form.Find("form").Submit();
+        var lista = RenderPagina<Emails.PlantillasPage>();
+        lista.WaitForAssertion(() => Assert.Contains("Acuse de recibo revisado", lista.Markup));
+        Assert.Contains("Resolución estimatoria", lista.Markup);
     }
 }
