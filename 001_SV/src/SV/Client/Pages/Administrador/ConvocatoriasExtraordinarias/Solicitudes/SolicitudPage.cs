@@ -10,10 +10,7 @@ using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using Radzen;
 using Radzen.Blazor;
-using SV.Client.Helpers;
-using SV.Client.Helpers.Exceptions;
 using SV.Client.Models;
-using SV.Client.Security;
 using SV.Client.Services;
 using SV.Client.Shared;
 using SV.Client.Shared.GAPComponents;
@@ -21,7 +18,6 @@ using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Models.Comun;
 using SV.SharedMain.DTO.Models.Entidad;
 using SV.SharedMain.DTO.Models.Entidad.ConvocatoriasExtraordinarias;
-using SV.SharedMain.DTO.Models.Vistas;
 using TALDALIO.GAP.Client.Helpers;
 
 namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias.Solicitudes

@@ -4,15 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using SV.SharedMain.DTO;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 
-using TALDALIO.GAP.Client;
 using Microsoft.AspNetCore.Authorization;
 using TALDALIO.GAP.Client.Helpers;
-using SV.SharedMain.DTO.Enums.Web;
 using SV.Client.Services;
 using SV.Client.Shared;
 using SV.Client.Shared.GAPComponents;
