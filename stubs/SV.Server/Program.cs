@@ -30,8 +30,12 @@ app.UseAuthorization();
 app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
+<<<<<<< HEAD
 app.MapAdministradorEndpoints();
 app.MapUGAEndpoints();
+=======
+app.MapAlumnoEndpoints();
+>>>>>>> area-alumno
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());
