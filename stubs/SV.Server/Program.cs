@@ -30,6 +30,9 @@ app.UseAuthorization();
 app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
+app.MapAdministradorEndpoints();
+app.MapUGAEndpoints();
+app.MapAlumnoEndpoints();
 app.MapConvocatoriasEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
@@ -38,7 +41,7 @@ app.MapFallbackToFile("index.html");
 
 app.Run();
 
-static bool EsApi(HttpRequest request) => request.Path.StartsWithSegments("/api");
+static bool EsApi(HttpRequest request) => request.Path.Value!.StartsWith("/api");
 
 static Task Estado(HttpResponse response, int status)
 {

@@ -7,14 +7,12 @@
 using System.ComponentModel.DataAnnotations;
 using System.Security.Claims;
 using System.Text.Json;
-using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Authorization;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Comun;
 using SV.SharedMain.DTO.Models.Entidad;
 using SV.SharedMain.DTO.Models.Entidad.BandejaFirma;
 using SV.SharedMain.DTO.Models.Entidad.ConvocatoriasExtraordinarias;
-using TALDALIO.GAP.DTO.Auth;
 
 namespace SV.Server.Endpoints;
 
@@ -72,9 +70,8 @@ public static class ConvocatoriasEndpoints
         MapMisSolicitudes(g.MapGroup("missolicitudes"));
         MapSolicitudesEnviadas(app.MapGroup("api/solicitudesconvocatoriaextraordinaria").RequireAuthorization(Vicest));
 
-        // Shared look-ups the call and template forms use.
+        // The academic years the call form offers (the user look-up is the administration area's).
         app.MapGet("api/common/cursos", (Store store) => store.Con(s => s.CursosAcademicos.ToList())).RequireAuthorization();
-        app.MapGet("apiodata/usuarios", (HttpRequest request, Store store) => store.Con(s => BuscarUsuarios(s, request))).RequireAuthorization();
     }
 
     private static void MapPlantillas(RouteGroupBuilder g)
@@ -426,22 +423,6 @@ public static class ConvocatoriasEndpoints
 
     private static IResult Descarga(SolicitudConvocatoriaExtraordinariaDTO? sol) =>
         sol?.Files?.FirstOrDefault() is { } f ? Results.File(Convert.FromBase64String(f.Base64Content), f.ContentType, f.Name) : Results.NotFound();
-
-    /// <summary>Users whose fields contain the texts of the $filter's contains(campo,'texto') terms, OData style.</summary>
-    private static object BuscarUsuarios(Store s, HttpRequest request)
-    {
-        IEnumerable<UsuarioDTO> usuarios = s.Usuarios;
-        foreach (Match m in Regex.Matches(request.Query["$filter"].ToString(), @"contains\((\w+),'((?:[^']|'')*)'\)"))
-        {
-            var propiedad = typeof(UsuarioDTO).GetProperty(m.Groups[1].Value);
-            string texto = m.Groups[2].Value.Replace("''", "'");
-            usuarios = usuarios.Where(u => propiedad?.GetValue(u)?.ToString()?.Contains(texto, StringComparison.OrdinalIgnoreCase) == true);
-        }
-        var lista = usuarios.ToList();
-        int skip = int.TryParse(request.Query["$skip"], out var sk) ? sk : 0;
-        int top = int.TryParse(request.Query["$top"], out var tp) ? tp : lista.Count;
-        return new Dictionary<string, object> { ["@odata.count"] = lista.Count, ["value"] = lista.Skip(skip).Take(top).ToList() };
-    }
 
     private static string Uid(ClaimsPrincipal user) => user.FindFirst("uid")?.Value ?? "";
 
