@@ -100,14 +100,14 @@ public class ConvocatoriasAdminTests : PaginaTest
         var cut = RenderPagina<ConsultaUsuarioPage>();
         var buscador = cut.FindComponent<TALDALIOAutocomplete<UsuarioDTO>>();
         cut.WaitForAssertion(() => Assert.NotNull(buscador.Instance.Data), Espera);
-        await cut.InvokeAsync(() => buscador.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = "X1234567" }));
+        await cut.InvokeAsync(() => buscador.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = "12345678" }));
         cut.WaitForAssertion(() => Assert.Single(buscador.Instance.Data ?? []), Espera);
         await cut.InvokeAsync(() => buscador.Instance.ValueChanged.InvokeAsync(buscador.Instance.Data.Single()));
 
         cut.FindAll("button").First(b => b.TextContent.Contains("Consultar")).Click();
-        cut.WaitForAssertion(() => Assert.Contains("Microeconomía", cut.Markup), Espera);
-        cut.WaitForAssertion(() => Assert.Contains("Grado en Administración de Empresas", cut.Markup), Espera);
-        Assert.DoesNotContain("Cálculo I", cut.Markup);
+        cut.WaitForAssertion(() => Assert.Contains("Cálculo I", cut.Markup), Espera);
+        cut.WaitForAssertion(() => Assert.Contains("Doble Grado en Informática y Matemáticas", cut.Markup), Espera);
+        Assert.DoesNotContain("Microeconomía", cut.Markup);
     }
 
     [Fact]
