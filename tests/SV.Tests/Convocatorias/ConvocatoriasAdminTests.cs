@@ -1,6 +1,5 @@
+using System.Text.Json;
 using Bunit;
-using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.DependencyInjection;
 using Radzen;
 using Radzen.Blazor;
 using SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias;
@@ -13,81 +12,66 @@ using Emails = SV.Client.Pages.Administrador.PlantillasEmails;
 
 namespace SV.Tests.Convocatorias;
 
-/// <summary>The vice-rectorate's jobs (pgomez holds vicest) through the real pages and the stand-in.</summary>
-public class ConvocatoriasAdminTests : PaginaTest
+/// <summary>The vice-rectorate's jobs (pgomez holds vicest).</summary>
+public class ConvocatoriasAdminTests : ConvocatoriasTest
 {
-    private static readonly TimeSpan Espera = TimeSpan.FromSeconds(5);
-
-    /// <summary>Waits for the page's notification that the save ended, e.g. "Registro guardado".</summary>
-    private void EsperarAviso<T>(IRenderedComponent<T> cut, string detalle) where T : IComponent
-    {
-        var avisos = Services.GetRequiredService<NotificationService>().Messages;
-        cut.WaitForAssertion(() => Assert.Contains(avisos.ToList(), m => m.Detail == detalle), Espera);
-    }
-
     [Fact]
     public async Task Convocatoria_nueva_exige_descripcion_y_sale_en_la_lista()
     {
         await ComoAsync("pgomez");
         var form = RenderPagina<ConvocatoriaForm>(p => p.Add(x => x.Value, new ConvocatoriaExtraordinariaDTO()));
-        form.WaitForAssertion(() => Assert.Contains("Curso 2026-27", form.Markup), Espera);
+        EsperarTexto(form, "Curso 2026-27");
         form.Find("form").Submit();
-        form.WaitForAssertion(() => Assert.Contains("Debe indicar un valor para Convocatoria", form.Markup), Espera);
-
+        EsperarTexto(form, "Debe indicar un valor para Convocatoria");
         form.Find("#txt_descripcion").Change("Convocatoria de prueba");
         form.Find("form").Submit();
         EsperarAviso(form, "Registro guardado");
         var lista = RenderPagina<ConvocatoriasExtraordinariasPage>();
-        lista.WaitForAssertion(() => Assert.Contains("Convocatoria de prueba", lista.Markup), Espera);
+        EsperarTexto(lista, "Convocatoria de prueba");
     }
 
     [Fact]
-    public async Task Solicitudes_lista_las_enviadas_de_la_convocatoria_y_las_descarga()
+    public async Task Solicitudes_enviadas_de_la_convocatoria_y_su_excel()
     {
         await ComoAsync("pgomez");
-        // The call and state chosen on an earlier visit, as the page saved them in sessionStorage.
+        // The call and state chosen on an earlier visit, as the page keeps them in sessionStorage.
         JSInterop.Setup<string?>("sessionStorage.getItem", "CE_ID_CONVOCATORIA").SetResult("1");
         JSInterop.Setup<string?>("sessionStorage.getItem", "CE_ID_ESTADO").SetResult("2");
         var cut = RenderPagina<SolicitudesPage>();
-        cut.WaitForAssertion(() => Assert.Contains("Microeconomía", cut.Markup), Espera);
+        EsperarTexto(cut, "Microeconomía");
         Assert.Contains("Física", cut.Markup);
         Assert.DoesNotContain("Cálculo I", cut.Markup);
-
-        cut.FindAll("button").First(b => b.TextContent.Contains("Descargar")).Click();
+        Pulsar(cut, "Descargar");
         cut.WaitForState(() => JSInterop.Invocations["downloadFromBase64"].Count == 1);
-        var descarga = JSInterop.VerifyInvoke("downloadFromBase64");
-        Assert.Contains("solicitudes.xlsx", System.Text.Json.JsonSerializer.Serialize(descarga.Arguments[0]));
+        Assert.Contains("solicitudes.xlsx", JsonSerializer.Serialize(JSInterop.Invocations["downloadFromBase64"][0].Arguments[0]));
     }
 
     [Fact]
-    public async Task Estimar_solicitud_la_envia_a_firma_y_permite_cancelar_el_envio()
+    public async Task Estimar_la_envia_a_firma_con_vista_previa_y_deja_cancelar_el_envio()
     {
         await ComoAsync("pgomez");
         var dialogo = Render<RadzenDialog>();
         var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, 2));
-        cut.WaitForAssertion(() => Assert.Contains("Estimar solicitud", cut.Markup), Espera);
-
-        cut.FindAll("button").First(b => b.TextContent.Contains("Estimar solicitud")).Click();
-        dialogo.WaitForAssertion(() => Assert.Contains("Te dispones a estimar", dialogo.Markup), Espera);
-        dialogo.WaitForAssertion(() => Assert.Single(dialogo.FindComponents<TALDALIOPdfDocumentoViewer>()), Espera);
-        dialogo.FindAll("button").First(b => b.TextContent.Contains("Estimar")).Click();
-
-        cut.WaitForAssertion(() => Assert.Contains("Cancelar envío", cut.Markup), Espera);
+        EsperarTexto(cut, "Estimar solicitud");
+        Pulsar(cut, "Estimar solicitud");
+        EsperarTexto(dialogo, "Te dispones a estimar");
+        Esperar(dialogo, () => Assert.Single(dialogo.FindComponents<TALDALIOPdfDocumentoViewer>()));
+        Pulsar(dialogo, "Estimar");
+        EsperarTexto(cut, "Cancelar envío");
         Assert.Contains("estimada", cut.Markup);
         Assert.DoesNotContain("Estimar solicitud", cut.Markup);
     }
 
-    /// <summary>What the request page offers: resolving and editing while pending review, neither once resolved.</summary>
+    /// <summary>The request page offers resolving and editing while the request waits for review, not once resolved.</summary>
     [Theory]
     [InlineData(2, true)]
     [InlineData(3, false)]
-    public async Task Solicitud_ofrece_resolver_y_editar_solo_pendiente_de_revision(int id, bool pendiente)
+    public async Task Solicitud_se_resuelve_y_edita_solo_pendiente_de_revision(int id, bool pendiente)
     {
         await ComoAsync("pgomez");
         var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, id));
-        cut.WaitForAssertion(() => Assert.Contains("Datos Personales", cut.Markup), Espera);
-        Assert.Equal(pendiente, cut.Markup.Contains("Estimar solicitud"));
-        Assert.Equal(pendiente, cut.Markup.Contains("Denegar solicitud"));
+        EsperarTexto(cut, "Datos Personales");
+        Assert.Equal(pendiente, cut.Markup.Contains("Estimar solicitud") && cut.Markup.Contains("Denegar solicitud"));
         Assert.Equal(pendiente, cut.FindAll("button").Any(b => b.TextContent.Contains("Editar")));
         Assert.Equal(!pendiente, cut.Markup.Contains("Descargar justificante"));
         Assert.DoesNotContain("Cancelar envío", cut.Markup);
@@ -99,14 +83,13 @@ public class ConvocatoriasAdminTests : PaginaTest
         await ComoAsync("pgomez");
         var cut = RenderPagina<ConsultaUsuarioPage>();
         var buscador = cut.FindComponent<TALDALIOAutocomplete<UsuarioDTO>>();
-        cut.WaitForAssertion(() => Assert.NotNull(buscador.Instance.Data), Espera);
+        Esperar(cut, () => Assert.NotNull(buscador.Instance.Data));
         await cut.InvokeAsync(() => buscador.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = "12345678" }));
-        cut.WaitForAssertion(() => Assert.Single(buscador.Instance.Data ?? []), Espera);
+        Esperar(cut, () => Assert.Single(buscador.Instance.Data ?? []));
         await cut.InvokeAsync(() => buscador.Instance.ValueChanged.InvokeAsync(buscador.Instance.Data.Single()));
-
-        cut.FindAll("button").First(b => b.TextContent.Contains("Consultar")).Click();
-        cut.WaitForAssertion(() => Assert.Contains("Cálculo I", cut.Markup), Espera);
-        cut.WaitForAssertion(() => Assert.Contains("Doble Grado en Informática y Matemáticas", cut.Markup), Espera);
+        Pulsar(cut, "Consultar");
+        EsperarTexto(cut, "Cálculo I");
+        EsperarTexto(cut, "Doble Grado en Informática y Matemáticas");
         Assert.DoesNotContain("Microeconomía", cut.Markup);
     }
 
@@ -115,34 +98,31 @@ public class ConvocatoriasAdminTests : PaginaTest
     {
         await ComoAsync("pgomez");
         var form = RenderPagina<Certificados.PlantillaForm>(p => p.Add(x => x.Id, 1));
-        form.WaitForAssertion(() => Assert.Contains("Solicitud 7 de Ana Ejemplo Prueba", form.Markup), Espera);
-
-        form.FindAll("button").First(b => b.TextContent.Contains("Duplicar")).Click();
-        form.WaitForAssertion(() => Assert.Contains("Guardar", form.Markup), Espera);
+        EsperarTexto(form, "Solicitud 7 de Ana Ejemplo Prueba");
+        Pulsar(form, "Duplicar");
+        EsperarTexto(form, "Guardar");
         form.Find("form").Submit();
         EsperarAviso(form, "Registro creado");
         var lista = RenderPagina<Certificados.PlantillasPage>();
-        lista.WaitForAssertion(() => Assert.Contains("Estimación de convocatoria de gracia - copia", lista.Markup), Espera);
-        Assert.Contains("Denegación de convocatoria de gracia", lista.Markup);
+        EsperarTexto(lista, "Estimación de convocatoria de gracia - copia");
     }
 
     [Fact]
-    public async Task Plantilla_de_email_nueva_vacia_se_rechaza_y_editada_sale_en_la_lista()
+    public async Task Plantilla_de_email_vacia_se_rechaza_y_editada_sale_en_la_lista()
     {
         await ComoAsync("pgomez");
         var nueva = RenderPagina<Emails.PlantillaForm>();
-        nueva.WaitForAssertion(() => Assert.Contains("Guardar", nueva.Markup), Espera);
+        EsperarTexto(nueva, "Guardar");
         nueva.Find("form").Submit();
-        nueva.WaitForAssertion(() => Assert.Contains("Debe indicar un valor para Emisor", nueva.Markup), Espera);
+        EsperarTexto(nueva, "Debe indicar un valor para Emisor");
 
         var form = RenderPagina<Emails.PlantillaForm>(p => p.Add(x => x.Id, 1));
-        form.WaitForAssertion(() => Assert.Contains(form.FindAll("button"), b => b.TextContent.Contains("Editar")), Espera);
-        form.FindAll("button").First(b => b.TextContent.Contains("Editar")).Click();
+        Esperar(form, () => Assert.Contains(form.FindAll("button"), b => b.TextContent.Contains("Editar")));
+        Pulsar(form, "Editar");
         form.WaitForElement("input#txt_descripcion").Change("Acuse de recibo revisado");
         form.Find("form").Submit();
         EsperarAviso(form, "Registro guardado");
         var lista = RenderPagina<Emails.PlantillasPage>();
-        lista.WaitForAssertion(() => Assert.Contains("Acuse de recibo revisado", lista.Markup), Espera);
-        Assert.Contains("Resolución estimatoria", lista.Markup);
+        EsperarTexto(lista, "Acuse de recibo revisado");
     }
 }

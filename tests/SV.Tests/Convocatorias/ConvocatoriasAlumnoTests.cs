@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Text;
+using System.Text.Json;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -12,67 +13,57 @@ using SV.SharedMain.DTO.Models.Entidad.ConvocatoriasExtraordinarias;
 
 namespace SV.Tests.Convocatorias;
 
-/// <summary>The students' jobs (lgarcia, mdubois) through the real pages and the stand-in.</summary>
-public class ConvocatoriasAlumnoTests : PaginaTest
+/// <summary>The students' jobs (lgarcia, mdubois).</summary>
+public class ConvocatoriasAlumnoTests : ConvocatoriasTest
 {
-    private static readonly TimeSpan Espera = TimeSpan.FromSeconds(5);
-
-    private static void Pulsar<T>(IRenderedComponent<T> cut, string texto) where T : IComponent =>
-        cut.FindAll("button").First(b => b.TextContent.Contains(texto)).Click();
-
     [Fact]
     public async Task Mis_solicitudes_son_solo_mias_y_el_borrador_se_elimina()
     {
         await ComoAsync("lgarcia");
         var dialogo = Render<RadzenDialog>();
         var cut = RenderPagina<SolicitudesConvocatoriaExtraordinariaPage>();
-        cut.WaitForAssertion(() => Assert.Contains("Cálculo I", cut.Markup), Espera);
+        EsperarTexto(cut, "Cálculo I");
         Assert.Contains("Doble Grado en Informática y Matemáticas", cut.Markup);
         Assert.DoesNotContain("Microeconomía", cut.Markup);
-
-        // Drafts come first: the first delete button is the draft's.
+        // Drafts are listed first: the first delete button is the draft's.
         Pulsar(cut, "delete");
-        dialogo.WaitForAssertion(() => Assert.Contains("eliminar esta solicitud", dialogo.Markup), Espera);
+        EsperarTexto(dialogo, "eliminar esta solicitud");
         Pulsar(dialogo, "Si");
-        // The list reloads: it shows the other requests again, without the draft.
-        cut.WaitForAssertion(() =>
+        Esperar(cut, () =>
         {
             Assert.Contains("Física", cut.Markup);
             Assert.DoesNotContain("Cálculo I", cut.Markup);
-        }, Espera);
+        });
     }
 
     [Fact]
-    public async Task Solicitud_nueva_con_documento_se_envia_y_queda_pendiente()
+    public async Task Solicitud_nueva_se_envia_con_documento_y_queda_pendiente()
     {
         await ComoAsync("mdubois");
         var dialogo = Render<RadzenDialog>();
         var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, 0));
-        cut.WaitForAssertion(() => Assert.Contains("Convocatoria de gracia 2026-27", cut.Markup), Espera);
-        cut.WaitForAssertion(() => Assert.NotNull(cut.FindComponent<SolicitudForm>().Instance.asignaturasAgotadas), Espera);
+        EsperarTexto(cut, "Convocatoria de gracia 2026-27");
+        var form = cut.FindComponent<SolicitudForm>();
+        Esperar(cut, () => Assert.NotNull(form.Instance.asignaturasAgotadas));
         await cut.InvokeAsync(() => cut.FindComponent<TALDALIOSelect<int, ConvocatoriaExtraordinariaDTO>>().Instance.Change.InvokeAsync(1));
-        cut.WaitForAssertion(() => Assert.EndsWith("/6/file", cut.FindComponent<TALDALIOFileUploader>().Instance.URL), Espera);
+        // Choosing the call saves the draft; the document goes to the saved request.
+        Esperar(cut, () => Assert.EndsWith("/6/file", cut.FindComponent<TALDALIOFileUploader>().Instance.URL));
         await cut.InvokeAsync(() => cut.FindComponent<TALDALIOSelect<int?, AsignaturaAgotadaDTO>>().Instance.Change.InvokeAsync(202));
         cut.Find("#txt_des_motivo").Change("Ingreso hospitalario");
-
-        // Without the justifying document the request is not sent.
         cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Contains("Debe adjuntar un documento justificante", cut.Markup), Espera);
+        EsperarTexto(cut, "Debe adjuntar un documento justificante");
 
         cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Encoding.ASCII.GetBytes("%PDF-1.4"), "justificante.pdf", contentType: "application/pdf"));
-        // Uploaded and listed back: the request now carries the file.
-        cut.WaitForAssertion(() => Assert.Equal("justificante.pdf", cut.FindComponent<SolicitudForm>().Instance.Datos!.Files?.SingleOrDefault()?.Name), Espera);
+        Esperar(cut, () => Assert.Equal("justificante.pdf", form.Instance.Datos!.Files?.SingleOrDefault()?.Name));
         cut.Find("form").Submit();
-        dialogo.WaitForAssertion(() => Assert.Contains("enviar esta solicitud", dialogo.Markup), Espera);
+        EsperarTexto(dialogo, "enviar esta solicitud");
         Pulsar(dialogo, "Si");
-        // Once sent, the page goes back to the list.
         var nav = Services.GetRequiredService<NavigationManager>();
-        cut.WaitForAssertion(() => Assert.EndsWith("alumno/solicitudesconvocatoriaextraordinaria", nav.Uri), Espera);
+        Esperar(cut, () => Assert.EndsWith("alumno/solicitudesconvocatoriaextraordinaria", nav.Uri));
 
         var lista = RenderPagina<SolicitudesConvocatoriaExtraordinariaPage>();
-        lista.WaitForAssertion(() => Assert.Contains("Estadística", lista.Markup), Espera);
-        var fila = lista.FindAll("tr").Single(f => f.TextContent.Contains("Estadística"));
-        Assert.Contains("PENDIENTE", fila.TextContent);
+        EsperarTexto(lista, "Estadística");
+        Assert.Contains("PENDIENTE", Fila(lista, "Estadística").TextContent);
     }
 
     [Fact]
@@ -80,13 +71,13 @@ public class ConvocatoriasAlumnoTests : PaginaTest
     {
         await ComoAsync("lgarcia");
         var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, 3));
-        cut.WaitForAssertion(() => Assert.Contains("ESTIMADA", cut.Markup), Espera);
+        EsperarTexto(cut, "ESTIMADA");
         Pulsar(cut, "Descargar resolución");
         var descarga = JSInterop.VerifyInvoke("secureDownloadFromUrl");
-        Assert.Contains("missolicitudes/3/justificantefirma", System.Text.Json.JsonSerializer.Serialize(descarga.Arguments[0]));
+        Assert.Contains("missolicitudes/3/justificantefirma", JsonSerializer.Serialize(descarga.Arguments[0]));
     }
 
-    /// <summary>The checks the request must pass before SolicitudForm sends it (attributes and Validate).</summary>
+    /// <summary>The checks a request must pass before SolicitudForm sends it (its attributes and Validate).</summary>
     [Theory]
     [InlineData("completa", null)]
     [InlineData("sin documento", nameof(SolicitudConvocatoriaExtraordinariaDTO.Files))]
@@ -98,10 +89,10 @@ public class ConvocatoriasAlumnoTests : PaginaTest
     {
         var s = new SolicitudConvocatoriaExtraordinariaDTO
         {
-            id_tipo = 2, id_convocatoria = 1, idg_riu = 100001, nombre = "Lucía", apellido1 = "García", tipo_documento = "NIF",
-            documento = "12345678Z", email = "lgarcia@taldalio.es", cod_plan = "G101", des_plan = "Grado", id_campus = 1, des_campus = "Norte",
+            id_tipo = 2, id_convocatoria = 1, idg_riu = 1, nombre = "Lucía", apellido1 = "García", tipo_documento = "NIF",
+            documento = "12345678Z", email = "l@x.es", cod_plan = "G101", des_plan = "Grado", id_campus = 1, des_campus = "Norte",
             id_centro = 10, des_centro = "Ingeniería", id_asignatura = 101, des_asignatura = "Cálculo I", num_convocatorias_agotadas = 6,
-            des_motivo = "Enfermedad grave", evalua_convocatoria = "ordinaria", Files = [new FileDTO { Name = "j.pdf" }],
+            des_motivo = "Enfermedad", evalua_convocatoria = "ordinaria", Files = [new FileDTO { Name = "j.pdf" }],
         };
         switch (caso)
         {
