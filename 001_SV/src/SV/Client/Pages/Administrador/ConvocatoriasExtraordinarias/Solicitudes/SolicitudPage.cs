@@ -10,7 +10,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using Radzen;
 using Radzen.Blazor;
-using SV.Client.Models;
 using SV.Client.Services;
 using SV.Client.Shared;
 using SV.Client.Shared.GAPComponents;
