@@ -30,6 +30,8 @@ app.UseAuthorization();
 app.MapAccountEndpoints();
 app.MapMenuEndpoints();
 app.MapMisAplicacionesEndpoints();
+app.MapCommonEndpoints();
+app.MapPDIEndpoints();
 app.MapAdministradorEndpoints();
 app.MapUGAEndpoints();
 app.MapAlumnoEndpoints();

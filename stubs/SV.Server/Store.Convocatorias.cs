@@ -3,7 +3,6 @@
 // subjects and plans each student has exhausted.
 using SV.SharedMain.DTO.Models.Entidad;
 using SV.SharedMain.DTO.Models.Entidad.ConvocatoriasExtraordinarias;
-using SV.SharedMain.DTO.Models.Entidad.WeldaFen;
 
 namespace SV.Server;
 
@@ -12,7 +11,6 @@ public sealed partial class Store
     public List<TipoBaseDTO> ConvocatoriaEstados { get; set; } = [];
     public List<TipoBaseDTO> ConvocatoriaTipos { get; set; } = [];
     public List<TipoBaseDTO> ConvocatoriaMotivos { get; set; } = [];
-    public List<CursoDTO> CursosAcademicos { get; set; } = [];
     public List<ConvocatoriaExtraordinariaDTO> Convocatorias { get; set; } = [];
     public List<PlantillaCertificadoDTO> PlantillasCertificados { get; set; } = [];
     public List<PlantillaEmailDTO> PlantillasEmails { get; set; } = [];

@@ -3,10 +3,13 @@
 // on their own requests (api/convocatoriasextraordinarias/mis...); the vice-rectorate (role vicest)
 // keeps the calls and templates and resolves the sent requests (api/solicitudesconvocatoriaextraordinaria).
 // The signature tray is stood in as well: resolving a request puts it on the tray pending signature,
-// and the tray signs it the first time its entry is asked for.
+// and the tray signs it the first time its entry is asked for. Resolutions are PDFs of the
+// template filled with the request (Pdf.Texto).
 using System.ComponentModel.DataAnnotations;
+using System.Net;
 using System.Security.Claims;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Authorization;
 using SV.SharedMain.DTO.Comun;
 using SV.SharedMain.DTO.Models.Comun;
@@ -70,8 +73,6 @@ public static class ConvocatoriasEndpoints
         MapMisSolicitudes(g.MapGroup("missolicitudes"));
         MapSolicitudesEnviadas(app.MapGroup("api/solicitudesconvocatoriaextraordinaria").RequireAuthorization(Vicest));
 
-        // The academic years the call form offers (the user look-up is the administration area's).
-        app.MapGet("api/common/cursos", (Store store) => store.Con(s => s.CursosAcademicos.ToList())).RequireAuthorization();
     }
 
     private static void MapPlantillas(RouteGroupBuilder g)
@@ -322,11 +323,19 @@ public static class ConvocatoriasEndpoints
     private static byte[] Certificado(PlantillaCertificadoDTO p, SolicitudConvocatoriaExtraordinariaDTO sol, bool firmado)
     {
         var lineas = new List<string> { p.descripcion ?? "", "" };
-        lineas.AddRange(Pdf.LineasDeHtml(sol.ToString(p.texto)));
+        lineas.AddRange(LineasDeHtml(sol.ToString(p.texto)));
         if (firmado)
             lineas.AddRange(["", $"Firmado por {p.nombre_destinatario_firma} {p.apellido1_destinatario_firma} {p.apellido2_destinatario_firma} ({p.documento_destinatario_firma})",
                 $"Petición de firma {sol.firma_id_peticion_trabaja}"]);
-        return Pdf.Texto(lineas);
+        return Pdf.Texto(lineas.Take(55).ToArray());
+    }
+
+    /// <summary>The text of a template's HTML as lines: block ends break lines, tags go, entities are decoded.</summary>
+    private static IEnumerable<string> LineasDeHtml(string? html)
+    {
+        var texto = Regex.Replace(html ?? "", @"<br\s*/?>|</(p|div|h\d|li|tr)>", "\n", RegexOptions.IgnoreCase);
+        texto = WebUtility.HtmlDecode(Regex.Replace(texto, "<[^>]*>", ""));
+        return texto.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).SelectMany(l => l.Chunk(90).Select(c => new string(c)));
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public class ConvocatoriasAdminTests : ConvocatoriasTest
     {
         await ComoAsync("pgomez");
         var form = RenderPagina<ConvocatoriaForm>(p => p.Add(x => x.Value, new ConvocatoriaExtraordinariaDTO()));
-        EsperarTexto(form, "Curso 2026-27");
+        EsperarTexto(form, "2026/2027");
         form.Find("form").Submit();
         EsperarTexto(form, "Debe indicar un valor para Convocatoria");
         form.Find("#txt_descripcion").Change("Convocatoria de prueba");
