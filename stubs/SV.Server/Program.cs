@@ -35,6 +35,7 @@ app.MapPDIEndpoints();
 app.MapAdministradorEndpoints();
 app.MapUGAEndpoints();
 app.MapAlumnoEndpoints();
+app.MapConvocatoriasEndpoints();
 
 // Unknown api/... paths are a 404, not the client's index.html.
 app.Map("api/{**resto}", () => Results.NotFound());

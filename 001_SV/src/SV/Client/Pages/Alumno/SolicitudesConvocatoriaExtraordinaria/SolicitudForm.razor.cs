@@ -6,11 +6,8 @@ using Radzen;
 using Radzen.Blazor;
 using SV.Client.Services;
 using SV.Client.Shared;
-using SV.Client.Shared.Layout.Sidebar;
 using SV.Client.Shared.TALDALIOComponents;
 using SV.SharedMain.DTO.Models.Comun;
-using SV.SharedMain.DTO.Models.Entidad.Asignaturas;
-using SV.SharedMain.DTO.Models.Entidad.Centros;
 using SV.SharedMain.DTO.Models.Entidad.ConvocatoriasExtraordinarias;
 using SV.SharedMain.DTO.Models.Entidad.Matriculas;
 using Microsoft.AspNetCore.Components.Forms;
@@ -67,13 +64,12 @@ namespace SV.Client.Pages.Alumno.SolicitudesConvocatoriaExtraordinaria
             // place and raise OnFieldChanged, which drives autosave.
             editContext = new(Datos!);
             editContext.OnFieldChanged += EditContext_OnFieldChanged;
-            List<Task> tasks = new();
-            tasks.Add(Task.Run(() => CargarConvocatorias()));
-            tasks.Add(Task.Run(() => CargarMotivos()));
-            tasks.Add(Task.Run(() => CargarAsignaturasAgotadas()));
-            tasks.Add(Task.Run(() => CargarPlanesAgotados()));
-            tasks.Add(Task.Run(() => CargarConvocatoriasEvaluar()));
-            Task.WaitAll(tasks.ToArray());
+            // The loaders are async void on the renderer's context: each repaints once its list lands.
+            CargarConvocatorias();
+            CargarMotivos();
+            CargarAsignaturasAgotadas();
+            CargarPlanesAgotados();
+            CargarConvocatoriasEvaluar();
         }
 
         protected void EditContext_OnFieldChanged(object? sender, FieldChangedEventArgs e)
