@@ -225,7 +225,7 @@ public static class ConsultaOData
             if (a == null || b == null) return a == null ? (b == null ? 0 : -1) : 1;
             if (a is not string && b is not string && a is IConvertible && b is IConvertible)
                 return Convert.ToDecimal(a, CultureInfo.InvariantCulture).CompareTo(Convert.ToDecimal(b, CultureInfo.InvariantCulture));
-            return string.Compare(Texto(a), Texto(b), StringComparison.InvariantCulture);
+            return string.Compare(Texto(a), Texto(b), StringComparison.InvariantCultureIgnoreCase);
         }
 
         private static string? Texto(object? valor) => valor == null ? null : Convert.ToString(valor, CultureInfo.InvariantCulture);
@@ -291,7 +291,9 @@ public static class ConsultaOData
                 var b = Valor();
                 Esperar(")");
                 return x => Texto(a(x)) is string s && Texto(b(x)) is string t
-                    && (funcion == "contains" ? s.Contains(t) : funcion == "startswith" ? s.StartsWith(t) : s.EndsWith(t));
+                    && (funcion == "contains" ? s.Contains(t, StringComparison.OrdinalIgnoreCase)
+                        : funcion == "startswith" ? s.StartsWith(t, StringComparison.OrdinalIgnoreCase)
+                        : s.EndsWith(t, StringComparison.OrdinalIgnoreCase));
             }
             var izquierda = Valor();
             string operador = Tomar().ToLowerInvariant();

@@ -96,6 +96,8 @@ public class AdministradorPaginasTests : PaginaTest
         var roles = form.FindComponent<GAPFormList<RolDTO>>().Instance.Items;
         await form.InvokeAsync(() => roles.Add(new RolDTO { Id = "admin" }));
         form.Find("form").Submit();
+        var store = Servidor.Services.GetRequiredService<SV.Server.Store>();
+        form.WaitForAssertion(() => Assert.Contains(store.Con(s => s.Usuario("crodriguez")!.Roles), r => r.Id == "admin"));
 
         var carmen = await Servidor.ClienteComoAsync("crodriguez");
         Assert.Contains("Administrador", await carmen.GetStringAsync("api/menu"));
