@@ -105,7 +105,7 @@ public static class AlumnoEndpoints
     /// The plan's credit totals per subject type, from its summary rows; the plan's own totals add up
     /// every type but the "Total" row.
     /// </summary>
-    private static ProgresoResumenPlanDTO Resumen(ProgresoPlanDTO plan)
+    internal static ProgresoResumenPlanDTO Resumen(ProgresoPlanDTO plan)
     {
         var tipos = (plan.InformacionResumida ?? []).Select(i => new ProgresoResumenItemDTO
         {

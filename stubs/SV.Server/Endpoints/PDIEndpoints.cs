@@ -144,7 +144,7 @@ public static class PDIEndpoints
 
         tutorado.MapGet("progresoresumen", (int alumno_tipo_documento, string alumno_documento, Store store) => store.Con(s =>
             s.Expediente(alumno_tipo_documento, alumno_documento) is { } expediente
-                ? expediente.Progreso.Select(Resumen).ToList()
+                ? expediente.Progreso.Select(AlumnoEndpoints.Resumen).ToList()
                 : s.ProgresosAlumnos.Where(p => p.documento == alumno_documento).Select(p => p.plan).ToList()));
         #endregion
 
@@ -390,28 +390,6 @@ public static class PDIEndpoints
             return c;
         });
 
-    /// <summary>
-    /// A plan's credits per subject type from its summary rows, the plan's totals adding every type
-    /// but "Total" (the summary the student's own page reads from api/weldafen/.../progresoresumen).
-    /// </summary>
-    private static ProgresoResumenPlanDTO Resumen(ProgresoPlanDTO plan)
-    {
-        static int Creditos(string? texto) => (int)Math.Round(decimal.TryParse(texto, CultureInfo.InvariantCulture, out var valor) ? valor : 0);
-        var tipos = (plan.InformacionResumida ?? []).Select(i => new ProgresoResumenItemDTO
-        {
-            Descripcion = i.Tipo,
-            CreditosRequeridos = Creditos(i.CreditosRequeridos),
-            CreditosConseguidos = Creditos(i.CreditosConseguidos),
-            CreditosPendientes = Creditos(i.CreditosPendientes),
-        }).ToList();
-        var sinTotal = tipos.Where(t => t.Descripcion != "Total").ToList();
-        return new ProgresoResumenPlanDTO
-        {
-            Id = plan.Id, Descripcion = plan.Descripcion, Tipos = tipos,
-            CreditosConseguidos = sinTotal.Sum(t => t.CreditosConseguidos),
-            CreditosPendientes = sinTotal.Sum(t => t.CreditosPendientes),
-        };
-    }
 
     /// <summary>The person with the photo of the store, as the tutee list shows it.</summary>
     private static PersonaBaseDTO Copia(PersonaBaseDTO a, string? foto) => new()
