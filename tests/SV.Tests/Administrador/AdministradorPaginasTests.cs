@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Radzen.Blazor;
 using SV.Client.Pages.Administrador.Aplicaciones;
@@ -18,6 +19,13 @@ namespace SV.Tests.Administrador;
 /// <summary>The administrator's pages and "my clauses", through the client's services on the stand-in.</summary>
 public class AdministradorPaginasTests : PaginaTest
 {
+    /// <summary>Waits until the page's save has reached the stand-in's store.</summary>
+    private void EsperarGuardado(IRenderedComponent<CascadingAuthenticationState> cut, Func<SV.Server.Store, bool> guardado)
+    {
+        var store = Servidor.Services.GetRequiredService<SV.Server.Store>();
+        cut.WaitForAssertion(() => Assert.True(store.Con(guardado)));
+    }
+
     [Fact]
     public async Task Clausula_refused_without_its_required_text_then_created_shows_in_the_list()
     {
@@ -28,6 +36,7 @@ public class AdministradorPaginasTests : PaginaTest
 
         form.Find("#txt_des1_clausula").Change("Uso de cookies");
         form.Find("form").Submit();
+        EsperarGuardado(form, s => s.Clausulas.Any(c => c.des1_clausula == "Uso de cookies"));
 
         var lista = RenderPagina<ClausulasPage>();
         lista.WaitForAssertion(() => Assert.Contains("Uso de cookies", lista.Markup));
@@ -42,6 +51,7 @@ public class AdministradorPaginasTests : PaginaTest
         curso.des1_curso = "Curso 2024-2025 (cerrado)";
         var form = RenderPagina<CursoComponent>(p => p.Add(c => c.Item, curso));
         form.Find("form").Submit();
+        EsperarGuardado(form, s => s.Cursos.Any(c => c.des1_curso == curso.des1_curso));
 
         var lista = RenderPagina<CursosPage>();
         lista.WaitForAssertion(() => Assert.Contains("Curso 2024-2025 (cerrado)", lista.Markup));
@@ -61,6 +71,7 @@ public class AdministradorPaginasTests : PaginaTest
         var form = RenderPagina<AplicacionComponent>(p => p.Add(c => c.Item, aplicacion));
         form.WaitForAssertion(() => Assert.Contains("Curso 2025-2026", form.Markup));
         form.Find("form").Submit();
+        EsperarGuardado(form, s => s.Aplicaciones.Any(a => a.Cursos!.Any(c => c.Clausulas.Any(x => x.id_clausula == "avisos-biblioteca"))));
 
         var lista = RenderPagina<AplicacionesPage>();
         lista.WaitForAssertion(() => Assert.Contains("Campus virtual", lista.Markup));
@@ -96,8 +107,7 @@ public class AdministradorPaginasTests : PaginaTest
         var roles = form.FindComponent<GAPFormList<RolDTO>>().Instance.Items;
         await form.InvokeAsync(() => roles.Add(new RolDTO { Id = "admin" }));
         form.Find("form").Submit();
-        var store = Servidor.Services.GetRequiredService<SV.Server.Store>();
-        form.WaitForAssertion(() => Assert.Contains(store.Con(s => s.Usuario("crodriguez")!.Roles), r => r.Id == "admin"));
+        EsperarGuardado(form, s => s.Usuario("crodriguez")!.Roles.Any(r => r.Id == "admin"));
 
         var carmen = await Servidor.ClienteComoAsync("crodriguez");
         Assert.Contains("Administrador", await carmen.GetStringAsync("api/menu"));
@@ -112,6 +122,7 @@ public class AdministradorPaginasTests : PaginaTest
         var imagen = pagina.FindComponents<RadzenSwitch>()[1];
         Assert.False(imagen.Instance.Value);
         imagen.Find(".rz-switch").Click();
+        EsperarGuardado(pagina, s => s.ClausulasAceptadas.Any(c => c.usuario == "mdubois"));
 
         var recarga = RenderPagina<MisClausulasPage>();
         recarga.WaitForAssertion(() => Assert.True(recarga.FindComponents<RadzenSwitch>()[1].Instance.Value));
