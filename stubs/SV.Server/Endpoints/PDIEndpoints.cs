@@ -382,13 +382,7 @@ public static class PDIEndpoints
         s.Encuestas.Where(e => e.numero_documento == s.Usuarios.FirstOrDefault(u => u.idg_riu == idg_riu)?.documento);
 
     private static IEnumerable<EstadisticasCursoDTO> CursosEstadisticas(Store s, string usuario) =>
-        s.EstadisticasCursos.Where(c => c.username == usuario).Select(c =>
-        {
-            // The level certificates are judged on the same months as the use certificate.
-            c.CertificadoNivel1 ??= c.CertificadoUso;
-            c.CertificadoNivel2 ??= c.CertificadoUso;
-            return c;
-        });
+        s.EstadisticasCursos.Where(c => c.username == usuario);
 
 
     /// <summary>The person with the photo of the store, as the tutee list shows it.</summary>

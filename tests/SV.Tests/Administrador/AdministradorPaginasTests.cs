@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Radzen.Blazor;
@@ -126,5 +127,31 @@ public class AdministradorPaginasTests : PaginaTest
 
         var recarga = RenderPagina<MisClausulasPage>();
         recarga.WaitForAssertion(() => Assert.True(recarga.FindComponents<RadzenSwitch>()[1].Instance.Value));
+    }
+
+    [Fact]
+    public async Task Aplicacion_shows_its_pending_clause_and_goes_on_once_accepted()
+    {
+        await ComoAsync("lgarcia");
+        var nav = Services.GetRequiredService<NavigationManager>();
+        var pagina = RenderPagina<MiAplicacionPage>(p => p.Add(a => a.Id, "campus"));
+        pagina.WaitForAssertion(() => Assert.Contains("Protección de datos", pagina.Markup));
+        Assert.Empty(pagina.FindAll("button:contains('Ir a aplicación')"));
+        pagina.FindComponents<RadzenSwitch>()[0].Find(".rz-switch").Click();
+        EsperarGuardado(pagina, s => s.ClausulasAceptadas.Any(c => c.usuario == "lgarcia" && c.cod_aplicacion == 1));
+        pagina.Find("button:contains('Ir a aplicación')").Click();
+        pagina.WaitForAssertion(() => Assert.Equal("https://campus.taldalio.es", nav.Uri));
+    }
+
+    [Fact]
+    public async Task Aplicacion_validated_goes_on_at_once_and_one_not_of_the_user_is_not_found()
+    {
+        await ComoAsync("lgarcia");
+        var nav = Services.GetRequiredService<NavigationManager>();
+        var validada = RenderPagina<MiAplicacionPage>(p => p.Add(a => a.Id, "biblioteca"));
+        validada.WaitForAssertion(() => Assert.Equal("https://biblioteca.taldalio.es", nav.Uri));
+
+        var otra = RenderPagina<MiAplicacionPage>(p => p.Add(a => a.Id, "nomina"));
+        otra.WaitForAssertion(() => Assert.Contains("No se ha encontrado la aplicación.", otra.Markup));
     }
 }

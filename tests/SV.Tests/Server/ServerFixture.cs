@@ -1,7 +1,4 @@
 using System.Net;
-using System.Net.Http.Json;
-using System.Security.Claims;
-using System.Text.Json;
 using Microsoft.AspNetCore.Mvc.Testing;
 
 namespace SV.Tests.Server;
@@ -26,16 +23,5 @@ public class ServerFixture : WebApplicationFactory<Program>
         }));
         Assert.Equal(HttpStatusCode.Redirect, respuesta.StatusCode);
         return client;
-    }
-
-    /// <summary>The principal that api/account/user describes, built as the client builds it.</summary>
-    public static async Task<ClaimsPrincipal> PrincipalAsync(HttpClient client)
-    {
-        var info = await client.GetFromJsonAsync<JsonElement>("api/account/user");
-        var claims = info.GetProperty("claims").EnumerateArray()
-            .Select(c => new Claim(c.GetProperty("type").GetString()!, c.GetProperty("value").GetString()!));
-        string? tipo = info.GetProperty("isAuthenticated").GetBoolean() ? "cookie" : null;
-        return new ClaimsPrincipal(new ClaimsIdentity(claims, tipo,
-            info.GetProperty("nameClaimType").GetString(), info.GetProperty("roleClaimType").GetString()));
     }
 }

@@ -2,6 +2,7 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using SV.Client;
 using SV.Client.Pages;
 using SV.Client.Services;
 using SV.Client.Shared.Layout;
@@ -36,29 +37,51 @@ public class StartTests : PaginaTest
         Assert.EndsWith("account/login?returnUrl=%2Falumno%2Fnotas", nav.Uri);
     }
 
+    /// <summary>The app as the program starts it: its router, layout and menu at "/".</summary>
+    private IRenderedComponent<App> RenderApp()
+    {
+        // Home's charts measure themselves through JS.
+        JSInterop.Setup<Radzen.Blazor.Rendering.Rect>(_ => true).SetResult(new() { Width = 300, Height = 300 });
+        var cut = Render<App>();
+        cut.WaitForAssertion(() => Assert.Contains("Mis cláusulas legales", Menu(cut)));
+        return cut;
+    }
+
+    private static string Menu(IRenderedComponent<App> cut) => cut.Find(".rz-panel-menu").TextContent;
+
     [Fact]
-    public async Task RolSelect_LeavesOnlyTheChosenRoleActive()
+    public async Task RolSelect_LeavesOnlyTheChosenRoleActiveAndItsMenu()
     {
         await ComoAsync("pgomez");
-        var cut = RenderPagina<TALDALIORolSelect>();
-        cut.WaitForAssertion(() => Assert.Contains("Rol activo", cut.Markup));
-        cut.Find("select").Change("uga");
+        var cut = RenderApp();
+        cut.WaitForAssertion(() => Assert.Contains("Cursos", Menu(cut)));
+        cut.Find("nav select").Change("uga");
         var estado = Services.GetRequiredService<StateContainerService>();
         cut.WaitForAssertion(() => Assert.Equal(["uga"], estado.CurrentUsuario!.Roles.Select(r => r.Id)));
         Assert.True((await UsuarioActualAsync()).IsInRole("uga"));
+        cut.WaitForAssertion(() => Assert.Contains("Adaptaciones", Menu(cut)));
+        Assert.DoesNotContain("Cursos", Menu(cut));
     }
 
     [Fact]
-    public async Task Impersonation_ChangesTheUserUntilClosed()
+    public async Task Impersonation_ChangesTheUserAndMenuUntilClosedOnce()
     {
         await ComoAsync("pgomez");
-        await Services.GetRequiredService<HostAuthenticationStateProvider>().SetUsuarioSimuladoAsync("mdubois");
+        var cut = RenderApp();
+        await cut.InvokeAsync(() => Services.GetRequiredService<HostAuthenticationStateProvider>().SetUsuarioSimuladoAsync("lgarcia"));
         var estado = Services.GetRequiredService<StateContainerService>();
-        Assert.Equal("mdubois", estado.GetUsuarioUID());
+        Assert.Equal("lgarcia", estado.GetUsuarioUID());
         Assert.Equal("pgomez", estado.CurrentUsuario!.usuario_simulador);
+        cut.WaitForAssertion(() => Assert.Contains("Anulación de matrícula", Menu(cut)));
 
-        var cut = RenderPagina<Authentication>(p => p.Add(a => a.Action, "close"));
+        var nav = Services.GetRequiredService<NavigationManager>();
+        nav.NavigateTo("/authentication/close");
         cut.WaitForAssertion(() => Assert.Equal("pgomez", estado.GetUsuarioUID()));
+        // Home's cards are read after the close has gone through; a second close would have failed by then.
+        cut.WaitForAssertion(() => Assert.Contains("Ir a aplicación", cut.Markup));
+        Assert.Equal(nav.BaseUri, nav.Uri);
+        Assert.False(Renderer.UnhandledException.IsCompleted);
+        Assert.DoesNotContain("Anulación de matrícula", Menu(cut));
     }
 
     [Fact]

@@ -36,9 +36,11 @@ namespace TALDALIO.GAP.Client.Auth
         {
             var response = await client.SendAsync(new HttpRequestMessage(method, path));
             response.EnsureSuccessStatusCode();
-            state = FetchStateAsync();
+            // The new state is read before it is told, so no view waits on it, shows Authorizing
+            // and builds the page that made the change (and runs its action) a second time.
+            var nuevo = await FetchStateAsync();
+            state = Task.FromResult(nuevo);
             NotifyAuthenticationStateChanged(state);
-            await state;
         }
 
         private async Task<AuthenticationState> FetchStateAsync()
