@@ -1,9 +1,12 @@
 // Stand-in for the university back end's administration services, which can't be had here: the
 // catalogues of legal clauses, courses and applications (api/clausulaslegales/{entity}), roles
-// and users with their OData-style lists (apiodata/...), a user's roles and the users' Excel file.
+// and users with their OData-style lists (apiodata/...), a user's roles and the Excel files of both.
 // Every write changes the store; applications keep their copies of courses and clauses in step.
 using System.ComponentModel.DataAnnotations;
 using System.Globalization;
+using System.Linq.Dynamic.Core;
+using System.Linq.Dynamic.Core.Exceptions;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Mvc;
@@ -46,6 +49,8 @@ public static class AdministradorEndpoints
 
         admin.MapGet("api/roles", (Store store) => store.Con(s => s.Roles.ToList()));
         admin.MapGet("apiodata/roles", (HttpRequest request, Store store) => Consultar(() => store.Con(s => ConsultaOData.Pagina(s.Roles, request.Query))));
+        admin.MapGet("api/roles/excel", (HttpRequest request, Store store) => Consultar(() =>
+            Excel(store.Con(s => ConsultaOData.Exportar(s.Roles, request.Query).Select(r => new { r.Id, r.Name, r.EsAsignable }).ToList()), "roles.xlsx")));
         admin.MapGet("api/roles/{id}", (string id, Store store) => store.Con(s =>
             s.Roles.Find(r => r.Id == id) is { } rol
                 ? Results.Ok(new RolDTO { Id = rol.Id, Name = rol.Name, EsAsignable = rol.EsAsignable, Usuarios = s.Usuarios.Where(u => TieneRol(u, id)).ToList() })
@@ -93,12 +98,14 @@ public static class AdministradorEndpoints
             return Results.Ok();
         }));
         admin.MapGet("api/usuarios/excel", (HttpRequest request, Store store) => Consultar(() =>
-        {
-            var usuarios = store.Con(s => ConsultaOData.Aplicar(s.Usuarios, request.Query).ToList());
-            var excel = new MemoryStream();
-            excel.SaveAs(usuarios);
-            return Results.File(excel.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "usuarios.xlsx");
-        }));
+            Excel(store.Con(s => ConsultaOData.Exportar(s.Usuarios, request.Query).ToList()), "usuarios.xlsx")));
+    }
+
+    private static IResult Excel(object filas, string nombre)
+    {
+        var excel = new MemoryStream();
+        excel.SaveAs(filas);
+        return Results.File(excel.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", nombre);
     }
 
     /// <summary>
@@ -173,6 +180,42 @@ public static class ConsultaOData
         IEnumerable<T> pagina = todos.Skip(int.TryParse(query["$skip"], out int skip) ? skip : 0);
         if (int.TryParse(query["$top"], out int top)) pagina = pagina.Take(top);
         return new ODataServiceResult<T> { Value = pagina.ToList(), Count = todos.Count };
+    }
+
+    /// <summary>
+    /// A download of what the grid shows: its $filter is the grid's own expression (Radzen's
+    /// Query.Filter, "x => ..."), read by System.Linq.Dynamic.Core once GetODataUri's single quotes
+    /// are string quotes again. GetODataUri lowercases it all, so the text it is compared with is
+    /// lowercased too, as the grid's list compares it; $orderby as in Aplicar.
+    /// </summary>
+    public static IEnumerable<T> Exportar<T>(IEnumerable<T> datos, IQueryCollection query)
+    {
+        string filtro = query["$filter"].ToString();
+        if (!string.IsNullOrWhiteSpace(filtro))
+        {
+            try
+            {
+                var expresion = DynamicExpressionParser.ParseLambda<T, bool>(new ParsingConfig { IsCaseSensitive = false }, false,
+                    Regex.Replace(filtro, "'([^']*)'", "\"$1\""));
+                datos = datos.Where(((Expression<Func<T, bool>>)new Minusculas().Visit(expresion)).Compile()).ToList();
+            }
+            catch (ParseException ex)
+            {
+                throw new FormatException(ex.Message);
+            }
+        }
+        return Aplicar(datos, new QueryCollection(query.Where(q => q.Key != "$filter").ToDictionary(q => q.Key, q => q.Value)));
+    }
+
+    /// <summary>Reads each text property of the row in lower case.</summary>
+    private sealed class Minusculas : ExpressionVisitor
+    {
+        protected override Expression VisitMember(MemberExpression node) =>
+            node.Type == typeof(string) && node.Expression is ParameterExpression
+                ? Expression.Call(typeof(Minusculas).GetMethod(nameof(Bajar))!, node)
+                : base.VisitMember(node);
+
+        public static string? Bajar(string? texto) => texto?.ToLowerInvariant();
     }
 
     /// <summary>$filter and $orderby only, for exports of everything the grid shows.</summary>

@@ -142,12 +142,11 @@ public static class ConvocatoriasEndpoints
             if (usuario == null) return Fallo<SolicitudConvocatoriaExtraordinariaDTO>("Usuario desconocido");
             var nueva = new SolicitudConvocatoriaExtraordinariaDTO { fecha = DateTime.Now, created_at = DateTime.Now };
             if (CopiarDatosAlumno(s, nueva, item) is { } error) return Fallo<SolicitudConvocatoriaExtraordinariaDTO>(error);
-            var apellidos = (usuario.apellidos ?? "").Split(' ', 2);
             nueva.id = s.SolicitudesConvocatoria.Select(x => x.id).DefaultIfEmpty().Max() + 1;
             nueva.idg_riu = usuario.idg_riu;
             nueva.nombre = usuario.nombre ?? "";
-            nueva.apellido1 = usuario.apellido1 ?? apellidos[0];
-            nueva.apellido2 = usuario.apellido2 ?? apellidos.ElementAtOrDefault(1);
+            nueva.apellido1 = usuario.apellido1 ?? "";
+            nueva.apellido2 = usuario.apellido2;
             nueva.documento = usuario.documento ?? "";
             nueva.numero_documento = usuario.numero_documento;
             nueva.id_tipo_documento = usuario.tipo_documento;
@@ -392,10 +391,9 @@ public static class ConvocatoriasEndpoints
         var firma = s.Usuarios.FirstOrDefault(u => u.idg_riu == p.idg_riu_destinatario_firma);
         if (firma != null)
         {
-            var apellidos = (firma.apellidos ?? "").Split(' ', 2);
             p.nombre_destinatario_firma = firma.nombre ?? "";
-            p.apellido1_destinatario_firma = firma.apellido1 ?? apellidos[0];
-            p.apellido2_destinatario_firma = firma.apellido2 ?? apellidos.ElementAtOrDefault(1) ?? "";
+            p.apellido1_destinatario_firma = firma.apellido1 ?? "";
+            p.apellido2_destinatario_firma = firma.apellido2 ?? "";
             p.documento_destinatario_firma = firma.documento ?? "";
             p.numero_documento_destinatario_firma = firma.numero_documento ?? "";
             p.id_tipo_documento_destinatario_firma = firma.tipo_documento;

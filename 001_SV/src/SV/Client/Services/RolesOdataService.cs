@@ -9,6 +9,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 
 using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
 using SV.Client.Services;
 using Blazored.SessionStorage;
 using SV.SharedMain.DTO.Comun;
@@ -19,10 +20,12 @@ namespace SV.Client.Services
     public class RolesOdataService : BaseHttpService
     {
         NavigationManager _navigationManager;
+        private readonly IJSRuntime js;
 
-        public RolesOdataService(NavigationManager navigationManager, HttpClient httpClient, ISessionStorageService sessionStorage) : base(httpClient, sessionStorage)
+        public RolesOdataService(NavigationManager navigationManager, HttpClient httpClient, IJSRuntime JSRuntime, ISessionStorageService sessionStorage) : base(httpClient, sessionStorage)
         {
             _navigationManager = navigationManager;
+            js = JSRuntime;
         }
 
         public async Task<List<RolDTO>> GetRolesAsync()
@@ -50,6 +53,13 @@ namespace SV.Client.Services
             HttpResponseMessage response = await _httpClient.SendAsync(httpRequestMessage);
 
             return await response.ReadAsync<ODataServiceResult<RolDTO>>();
+        }
+
+        public async Task DownloadRolesExcel(string filter, string orderby)
+        {
+            Uri uri = new Uri(baseUri, $"api/roles/excel");
+            uri = uri.GetODataUri(filter: filter, orderby: orderby);
+            await js.InvokeVoidAsync("secureDownloadFromUrl", new { path = uri.PathAndQuery.TrimStart('/'), filename = "roles.xlsx" });
         }
 
         public async Task<RolDTO> GetRolAsync(string id)

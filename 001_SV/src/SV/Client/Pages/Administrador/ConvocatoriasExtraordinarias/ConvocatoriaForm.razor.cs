@@ -233,8 +233,7 @@ namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias
                 AddColumn(row, 10, 8, col =>
                 {
                     col.OpenComponent<TALDALIOSelect<int, TipoBaseDTO>>(0);
-                    // This select is given the same Id as the year select above.
-                    col.AddAttribute(1, "Id", "ddl_curso");
+                    col.AddAttribute(1, "Id", "ddl_tipo");
                     col.AddAttribute(2, "Label", (string)Loc["Tipo"]);
                     col.AddAttribute(3, "Text", context.des_tipo);
                     col.AddAttribute(4, "TextProperty", "descripcion");

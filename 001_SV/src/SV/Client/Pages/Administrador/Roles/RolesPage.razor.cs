@@ -70,6 +70,7 @@ namespace SV.Client.Pages.Administrador.Roles
 
         async Task ExportExcel()
         {
+            await service.DownloadRolesExcel(dataGrid!.Query.Filter ?? "", dataGrid.Query.OrderBy);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
