@@ -57,7 +57,7 @@ public class ConsultaODataTests : PaginaTest
     }
 
     /// <summary>Filters the grid's column, then clicks "Descargar" and reads the file the page asks for.</summary>
-    private async Task<List<string>> DescargaAsync<T>(IRenderedComponent<CascadingAuthenticationState> cut, string columna, string? valor, string enExcel)
+    private async Task<List<string>> DescargaAsync<T>(IRenderedComponent<CascadingAuthenticationState> cut, string columna, string? valor, string enExcel) where T : notnull
     {
         var grid = cut.FindComponent<RadzenDataGrid<T>>().Instance;
         await cut.InvokeAsync(async () =>
