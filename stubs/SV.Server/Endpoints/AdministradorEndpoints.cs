@@ -218,7 +218,7 @@ public static class ConsultaOData
         public static string? Bajar(string? texto) => texto?.ToLowerInvariant();
     }
 
-    /// <summary>$filter and $orderby only, for exports of everything the grid shows.</summary>
+    /// <summary>$filter and $orderby, without paging.</summary>
     public static IEnumerable<T> Aplicar<T>(IEnumerable<T> datos, IQueryCollection query)
     {
         string filtro = query["$filter"].ToString();
