@@ -73,6 +73,7 @@ public class ConvocatoriasAlumnoTests : ConvocatoriasTest
         var cut = RenderPagina<SolicitudPage>(p => p.Add(x => x.Id, 3));
         EsperarTexto(cut, "ESTIMADA");
         Pulsar(cut, "Descargar resolución");
+        Esperar(cut, () => JSInterop.VerifyInvoke("secureDownloadFromUrl"));
         var descarga = JSInterop.VerifyInvoke("secureDownloadFromUrl");
         Assert.Contains("missolicitudes/3/justificantefirma", JsonSerializer.Serialize(descarga.Arguments[0]));
     }
