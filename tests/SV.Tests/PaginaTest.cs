@@ -18,6 +18,9 @@ public abstract class PaginaTest : BunitContext
 {
     protected readonly ServerFixture Servidor = new();
 
+    // Each test starts its own stand-in, and CI runs them side by side: the first answers can be slow.
+    static PaginaTest() => DefaultWaitTimeout = TimeSpan.FromSeconds(15);
+
     protected PaginaTest()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
