@@ -308,6 +308,8 @@ namespace SV.Client.Pages.PDI.Horario
                 asignaturasVisibles = asignaturas.Where(x => x.curso == selectedCurso).ToList();
             else
                 asignaturasVisibles = asignaturas;
+            if (asignaturasVisibles == null || !asignaturasVisibles.Any(x => x.Id == selectedAsignatura))
+                selectedAsignatura = null!;
             ChangeFiltros(selectedCurso);
             StateHasChanged();
         }
