@@ -251,7 +251,7 @@ namespace SV.Client.Services
                 // GetJSONAsync already catches everything, so an HTTP failure arrives here as
                 // null, not through the catch below.
                 var datos = await GetJSONAsync<ServiceResult<T>>(path);
-                return datos;
+                return datos ?? ServiceResult<T>.Failure();
             }
             catch (Exception)
             {
