@@ -227,7 +227,11 @@ public partial class GAPAutoForm<TItem> : ComponentBase
 							builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => propInfoValue.SetValue(context, __value)));
 							builder.AddAttribute(4, "ValueExpression", Expression.Lambda<Func<bool>>(field));
 						}
+						else
+							continue;
 						break;
+					default:
+						continue;
 				}
 				// obtenemos el valor actual de la propiedad
 				object value = propInfoValue.GetValue(context);
