@@ -228,11 +228,12 @@ namespace SV.Client.Shared.TALDALIOComponents
         {
             isUploading = true;
 
-            if (string.IsNullOrEmpty(Accept) || (fileToUpload != null && Accept.Contains(fileToUpload.ContentType)))
+            if (string.IsNullOrEmpty(Accept) || (fileToUpload != null && !string.IsNullOrEmpty(fileToUpload.ContentType) && Accept.Contains(fileToUpload.ContentType)))
             {
                 var content = new MultipartFormDataContent();
                 using var fileContent = new StreamContent(fileToUpload.OpenReadStream(MaxFileSize));
-                fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(fileToUpload.ContentType);
+                if (!string.IsNullOrEmpty(fileToUpload.ContentType))
+                    fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(fileToUpload.ContentType);
 
                 content.Add(content: fileContent, "\"file\"", fileToUpload.Name);
 
