@@ -43,9 +43,7 @@ public static class AdministradorEndpoints
                     (copia.id_curso, copia.des1_curso, copia.activo) = (curso.id_curso, curso.des1_curso, curso.activo);
             }
         });
-        // AplicacionComponent adds courses straight to Cursos, so a stored application always has the list.
-        Catalogo(admin, "aplicaciones", s => s.Aplicaciones, a => a.cod_aplicacion, (a, id) => a.cod_aplicacion = id,
-            (s, aplicacion, borrada) => aplicacion.Cursos ??= []);
+        Catalogo(admin, "aplicaciones", s => s.Aplicaciones, a => a.cod_aplicacion, (a, id) => a.cod_aplicacion = id, (s, aplicacion, borrada) => { });
 
         admin.MapGet("api/roles", (Store store) => store.Con(s => s.Roles.ToList()));
         admin.MapGet("apiodata/roles", (HttpRequest request, Store store) => Consultar(() => store.Con(s => ConsultaOData.Pagina(s.Roles, request.Query))));

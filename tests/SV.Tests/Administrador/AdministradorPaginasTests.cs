@@ -83,6 +83,54 @@ public class AdministradorPaginasTests : PaginaTest
     }
 
     [Fact]
+    public async Task Aplicacion_saved_without_courses_takes_one_from_its_picker()
+    {
+        await ComoAsync("pgomez");
+        var servicio = Services.GetRequiredService<ClausulasLegalesHttpService>();
+        var aplicacion = (await servicio.CreateAsync("aplicaciones", new AplicacionDTO { id_aplicacion = "nomina", des1_aplicacion = "Nómina" })).Data;
+        var form = RenderPagina<AplicacionComponent>(p => p.Add(c => c.Item, aplicacion));
+        form.WaitForAssertion(() => Assert.Contains(form.FindAll("li"), li => li.TextContent.Trim() == "Curso 2025-2026"));
+
+        Elegir(form, 0, "Curso 2025-2026");
+
+        form.WaitForAssertion(() => Assert.Contains("Curso 2025-2026", form.Find(".rz-data-grid").TextContent));
+    }
+
+    [Fact]
+    public async Task Clause_added_to_two_courses_keeps_its_own_switches_in_each()
+    {
+        await ComoAsync("pgomez");
+        var servicio = Services.GetRequiredService<ClausulasLegalesHttpService>();
+        var aplicacion = (await servicio.GetAllAsync<AplicacionDTO>("aplicaciones")).Data.First(a => a.id_aplicacion == "biblioteca");
+        var form = RenderPagina<AplicacionComponent>(p => p.Add(c => c.Item, aplicacion));
+        form.WaitForAssertion(() => Assert.Contains(form.FindAll("li"), li => li.TextContent.Trim() == "Curso 2024-2025"));
+        Elegir(form, 0, "Curso 2024-2025");
+        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll(".rz-row-toggler").Count));
+        form.FindAll(".rz-row-toggler")[0].Click();
+        form.FindAll(".rz-row-toggler")[1].Click();
+        form.WaitForAssertion(() => Assert.Equal(3, form.FindAll("button").Count(b => b.TextContent.Contains("done_outline"))));
+
+        // Both courses take "Protección de datos" from their own picker; only the second makes it mandatory.
+        Elegir(form, 1, "Protección de datos");
+        Elegir(form, 2, "Protección de datos");
+        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("td").Count(td => td.TextContent == "rgpd-campus")));
+        form.FindAll("td").Last(td => td.TextContent == "rgpd-campus").ParentElement!.QuerySelectorAll(".rz-switch")[1].Click();
+        form.Find("form").Submit();
+
+        EsperarGuardado(form, s => s.Aplicaciones.Single(a => a.id_aplicacion == "biblioteca").Cursos!.Count == 2);
+        var cursos = Servidor.Services.GetRequiredService<SV.Server.Store>().Con(s => s.Aplicaciones.Single(a => a.id_aplicacion == "biblioteca").Cursos!);
+        Assert.Equal([false, true], cursos.Select(c => c.Clausulas.Single(x => x.id_clausula == "rgpd-campus").obligatoria));
+    }
+
+    /// <summary>Picks the option in the picker beside the n-th add button, then presses that button.</summary>
+    private static void Elegir(IRenderedComponent<CascadingAuthenticationState> form, int boton, string opcion)
+    {
+        var anadir = form.FindAll("button").Where(b => b.TextContent.Contains("done_outline")).ToList()[boton];
+        anadir.ParentElement!.QuerySelectorAll("li").First(li => li.TextContent.Trim() == opcion).Click();
+        form.FindAll("button").Where(b => b.TextContent.Contains("done_outline")).ToList()[boton].Click();
+    }
+
+    [Fact]
     public async Task Rol_loses_the_user_taken_out_of_it()
     {
         await ComoAsync("pgomez");

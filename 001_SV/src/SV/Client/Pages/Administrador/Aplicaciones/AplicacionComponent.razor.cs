@@ -1,4 +1,5 @@
 using System.Linq.Expressions;
+using System.Text.Json;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -39,6 +40,7 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
 
         private RadzenDropDown<int> ddlCursos { get; set; }
         private RadzenDropDown<int> ddlClausulas { get; set; }
+        private Dictionary<CursoDTO, RadzenDropDown<int>> ddlClausulasPorCurso = new Dictionary<CursoDTO, RadzenDropDown<int>>();
 
         private RadzenButton btnAddCurso { get; set; }
         private RadzenButton btnAddClausula { get; set; }
@@ -58,11 +60,11 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
             // The course list is loaded before the clause list, one after the other. Both
             // dropdowns filter these lists on every render.
             var result = await service.GetAllAsync<CursoDTO>("cursos");
-            // If the service returns no data, the list becomes null.
-            cursos = result.Data?.ToList();
+            // If the service returns no data, the list becomes empty.
+            cursos = result.Data?.ToList() ?? new List<CursoDTO>();
 
             var resultClausulas = await service.GetAllAsync<ClausulaDTO>("clausulas");
-            clausulas = resultClausulas.Data?.ToList();
+            clausulas = resultClausulas.Data?.ToList() ?? new List<ClausulaDTO>();
 
 
 
@@ -143,6 +145,9 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
                 if(curso.Clausulas == null)
                     curso.Clausulas = new List<ClausulaDTO>();
 
+                if (aplicacion.Cursos == null)
+                    aplicacion.Cursos = new List<CursoDTO>();
+
                 aplicacion.Cursos.Add(curso);
                 // The grid's Data is the same list instance that was just changed in place. Reload
                 // makes the grid pick up the new row.
@@ -163,6 +168,7 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
             {
                 // A newly added clause always starts active. Mandatory and irrevocable keep
                 // whatever values the clause object already holds.
+                clausula = JsonSerializer.Deserialize<ClausulaDTO>(JsonSerializer.Serialize(clausula));
                 clausula.activo = true;
                 curso.Clausulas.Add(clausula);
                 StateHasChanged();
@@ -360,8 +366,10 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
 
         private void RenderCursoDetail(RenderTreeBuilder builder, CursoDTO curso)
         {
-            // Clausulas is assumed non-null here. Courses added through AddCurso always have a
-            // list, but courses loaded with the record depend on what the service returned.
+            // Courses added through AddCurso always have a list, but courses loaded with the
+            // record depend on what the service returned, so a missing list is created here.
+            if (curso.Clausulas == null)
+                curso.Clausulas = new List<ClausulaDTO>();
             if (curso.Clausulas.Count == 0)
             {
                 builder.OpenElement(0, "div");
@@ -386,15 +394,14 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
             builder.AddComponentParameter(12, "TextProperty", "des1_clausula");
             builder.AddComponentParameter(13, "ValueProperty", "cod_clausula");
             builder.AddComponentParameter(14, "class", "mr-2");
-            builder.AddComponentReferenceCapture(15, value => ddlClausulas = (RadzenDropDown<int>)value);
+            builder.AddComponentReferenceCapture(15, value => { ddlClausulas = (RadzenDropDown<int>)value; ddlClausulasPorCurso[curso] = (RadzenDropDown<int>)value; });
             builder.CloseComponent();
 
             builder.OpenComponent<RadzenButton>(16);
             builder.AddComponentParameter(17, "Icon", "done_outline");
-            // Every expanded course renders its own dropdown, and all of them write to the single
-            // ddlClausulas field. The selection read here comes from whichever dropdown captured
-            // its reference last.
-            builder.AddComponentParameter(18, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, args => AddClausula(curso, (ClausulaDTO)ddlClausulas.SelectedItem)));
+            // Every expanded course renders its own dropdown, and each one is kept per course.
+            // The selection read here comes from this course's own dropdown.
+            builder.AddComponentParameter(18, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, args => AddClausula(curso, (ClausulaDTO)ddlClausulasPorCurso[curso].SelectedItem)));
             builder.AddComponentReferenceCapture(19, value => btnAddClausula = (RadzenButton)value);
             builder.CloseComponent();
 
