@@ -57,7 +57,7 @@ namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias
             cursos = await commonService.GetCursosAsync();
 
             // Si es Insert, preseleccionar el primero
-            if (cursos != null && cursos.Count > 0 && Value.id <= 0 && String.IsNullOrEmpty(Value.curso))
+            if (cursos != null && cursos.Count > 0 && (Value?.id ?? 0) <= 0 && String.IsNullOrEmpty(Value?.curso))
             {
                 // Preselects only for a new record with no year yet. An existing record keeps its
                 // stored year.
@@ -79,7 +79,7 @@ namespace SV.Client.Pages.Administrador.ConvocatoriasExtraordinarias
 
             // As with the year, the first type is preselected only when a new record has no type
             // (id_tipo <= 0).
-            if (tipos != null && tipos.Count > 0 && Value.id <= 0 && Value.id_tipo <= 0)
+            if (tipos != null && tipos.Count > 0 && (Value?.id ?? 0) <= 0 && (Value?.id_tipo ?? 0) <= 0)
             {
                 form._FormModel.id_tipo = tipos.First().id;
             }
