@@ -67,6 +67,7 @@ namespace SV.Client.Pages.Administrador.PlantillasCertificados
             else
             {
                 datos = new PlantillaCertificadoDTO();
+                sampleData = new();
                 currentMode = FormMode.Insert;
             }
 
