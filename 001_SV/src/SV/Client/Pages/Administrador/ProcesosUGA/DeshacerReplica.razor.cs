@@ -82,7 +82,7 @@ public class DeshacerReplica : ComponentBase {
         form.AddAttribute(7, "class", "mb-4");
         // The localized text holds <b> tags, so it is inserted as MarkupString to render them as
         // HTML. Both values are null until a student and an origin plan are chosen.
-        form.AddContent(8, (MarkupString)Loc["El/la estudiante <b>{0}</b> quedará asociado al plan <b>{1}</b>", selectedAlumno?.NombreCompleto, selectedIdPlanOrigen].ToString());
+        form.AddContent(8, (MarkupString)Loc["El/la estudiante <b>{0}</b> quedará asociado al plan <b>{1}</b>", System.Net.WebUtility.HtmlEncode(selectedAlumno?.NombreCompleto), System.Net.WebUtility.HtmlEncode(selectedIdPlanOrigen)].ToString());
         form.CloseElement();
         form.CloseElement();
 
@@ -97,11 +97,11 @@ public class DeshacerReplica : ComponentBase {
         // The item template receives each suggestion as item.
         form.AddAttribute(17, "Template", (RenderFragment<AlumnoDTO>)(item => alumno => {
             alumno.OpenElement(0, "strong");
-            alumno.AddContent(1, selectedAlumno?.NombreCompleto);
+            alumno.AddContent(1, item?.NombreCompleto);
             alumno.CloseElement();
             alumno.OpenElement(2, "span");
             alumno.AddAttribute(3, "class", "text-mutted p-2 mr-2 ml-2");
-            alumno.AddContent(4, selectedAlumno?.Email);
+            alumno.AddContent(4, item?.Email);
             alumno.CloseElement();
         }));
         form.CloseComponent();
@@ -276,7 +276,7 @@ public class DeshacerReplica : ComponentBase {
             dialog.OpenElement(0, "div");
             dialog.OpenElement(1, "p");
             dialog.AddAttribute(2, "class", "mb-4");
-            dialog.AddContent(3, (MarkupString)Loc["Se va realizar el proceso de DESHACER adaptar/replicar. El/la estudiante <b>{0}</b> quedará asociado/a al plan <b>{1}</b>. ¿deseas continuar?", selectedAlumno.NombreCompleto, selectedIdPlanOrigen].ToString());
+            dialog.AddContent(3, (MarkupString)Loc["Se va realizar el proceso de DESHACER adaptar/replicar. El/la estudiante <b>{0}</b> quedará asociado/a al plan <b>{1}</b>. ¿deseas continuar?", System.Net.WebUtility.HtmlEncode(selectedAlumno.NombreCompleto), System.Net.WebUtility.HtmlEncode(selectedIdPlanOrigen)].ToString());
             dialog.CloseElement();
             dialog.OpenElement(4, "div");
             dialog.AddAttribute(5, "class", "row");
