@@ -105,16 +105,15 @@ namespace SV.Client.Pages.Administrador.ProcesosUGA
             builder.AddAttribute(25, "IsLoading", loadingAlumnos);
             builder.AddAttribute(26, "Value", selectedAlumno);
             builder.AddAttribute(27, "ValueChanged", EventCallback.Factory.Create<AlumnoDTO>(this, value => { selectedAlumno = value; }));
-            // The template shows the currently selected student, not the item passed in as
-            // context.
+            // The template shows the item passed in as context.
             builder.AddAttribute(28, "Template", (RenderFragment<AlumnoDTO>)(context => templateBuilder =>
             {
                 templateBuilder.OpenElement(29, "strong");
-                templateBuilder.AddContent(30, selectedAlumno?.NombreCompleto);
+                templateBuilder.AddContent(30, context?.NombreCompleto);
                 templateBuilder.CloseElement();
                 templateBuilder.OpenElement(32, "span");
                 templateBuilder.AddAttribute(33, "class", "text-mutted p-2 mr-2 ml-2");
-                templateBuilder.AddContent(34, selectedAlumno?.Email);
+                templateBuilder.AddContent(34, context?.Email);
                 templateBuilder.CloseElement();
             }));
             builder.CloseComponent();
@@ -331,7 +330,7 @@ namespace SV.Client.Pages.Administrador.ProcesosUGA
                 dialogBuilder.CloseElement();
             });
 
-            if (resultado)
+            if (resultado is bool confirmado && confirmado)
             {
                 // Checked again here because the selections could have been cleared by a new
                 // search while the dialog was open.
