@@ -64,7 +64,10 @@ public class MisClausulasComponent : ComponentBase
                 builder.CloseElement();
             }
 
-            // Clausulas is enumerated without a null check here, unlike in the counter above.
+            // A course with null Clausulas lists no clauses, as in the counter above.
+            if (curso.Clausulas is null)
+                continue;
+
             foreach (var clausula in curso.Clausulas)
             {
                 builder.OpenComponent<RadzenPanel>(11);
