@@ -40,6 +40,14 @@ public class PDIPaginasTests : PaginaTest
     }
 
     [Fact]
+    public async Task Actas_of_a_teacher_without_courses_shows_the_empty_table()
+    {
+        await ComoAsync("pgomez");
+        var cut = RenderPagina<ActasPage>();
+        cut.WaitForAssertion(() => Assert.Contains("No hay datos para mostrar.", cut.Markup));
+    }
+
+    [Fact]
     public async Task CVAsignatura_shows_its_pending_groups_and_virtual_courses()
     {
         await ComoAsync("jmartin");

@@ -294,6 +294,7 @@ namespace SV.Client.Pages.PDI.Actas
                     ChangeAsignatura(selectedAsignatura);
                 }
             }
+            if (selectedAsignatura == null) actas = new List<ActaDTO>();
             StateHasChanged();
         }
 
@@ -316,6 +317,7 @@ namespace SV.Client.Pages.PDI.Actas
                     ChangeGrupo(selectedGrupo);
                 }
             }
+            if (selectedGrupo == null) actas = new List<ActaDTO>();
         }
 
         /// <summary>
@@ -371,7 +373,7 @@ namespace SV.Client.Pages.PDI.Actas
                 // Relies on convocatorias already being loaded for the current course. That
                 // happens because ChangeCurso awaits CargarConvocatorias before it loads the
                 // subjects, so this order must stay.
-                for (int i = 0; i < convocatorias.Count; i++)
+                for (int i = 0; i < (convocatorias?.Count ?? 0); i++)
                 {
                     actasPorConvocatoria[convocatorias[i].Id] = await service.GetActasAsync(
                         tipoDocumento, documento,
