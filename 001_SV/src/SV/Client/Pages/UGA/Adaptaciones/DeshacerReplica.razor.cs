@@ -88,8 +88,8 @@ namespace SV.Client.Pages.UGA.Adaptaciones
             builder.OpenElement(6, "p");
             builder.AddAttribute(7, "class", "mb-4");
             // The text goes through MarkupString so the <b> tags in the localized string render as
-            // HTML; the student name and plan id are inserted into that markup as they are.
-            builder.AddContent(8, (MarkupString)Loc["El/la estudiante <b>{0}</b> quedará asociado al plan <b>{1}</b>", selectedAlumno?.NombreCompleto, selectedIdPlanOrigen].ToString());
+            // HTML; the student name is HTML-encoded and the plan id is inserted as it is.
+            builder.AddContent(8, (MarkupString)Loc["El/la estudiante <b>{0}</b> quedará asociado al plan <b>{1}</b>", System.Net.WebUtility.HtmlEncode(selectedAlumno?.NombreCompleto), selectedIdPlanOrigen].ToString());
             builder.CloseElement();
             builder.CloseElement();
 
@@ -101,16 +101,15 @@ namespace SV.Client.Pages.UGA.Adaptaciones
             builder.AddAttribute(14, "Disabled", loadingAlumnos);
             builder.AddAttribute(15, "Value", selectedAlumno);
             builder.AddAttribute(16, "ValueChanged", EventCallback.Factory.Create<AlumnoDTO>(this, (AlumnoDTO value) => selectedAlumno = value));
-            // The row template shows the currently selected student's name and email, not the
-            // row's own context item.
+            // The row template shows the row's own student name and email.
             builder.AddAttribute(17, "Template", (RenderFragment<AlumnoDTO>)(context => template =>
             {
                 template.OpenElement(0, "strong");
-                template.AddContent(1, selectedAlumno?.NombreCompleto);
+                template.AddContent(1, context?.NombreCompleto);
                 template.CloseElement();
                 template.OpenElement(2, "span");
                 template.AddAttribute(3, "class", "text-mutted p-2 mr-2 ml-2");
-                template.AddContent(4, selectedAlumno?.Email);
+                template.AddContent(4, context?.Email);
                 template.CloseElement();
             }));
             builder.CloseComponent();
@@ -275,7 +274,7 @@ namespace SV.Client.Pages.UGA.Adaptaciones
                 dialog.AddAttribute(2, "class", "mb-4");
                 // selectedAlumno is dereferenced directly here, so opening the dialog assumes a
                 // student is selected.
-                dialog.AddContent(3, (MarkupString)Loc["Se va realizar el proceso de DESHACER adaptar/replicar. El/la estudiante <b>{0}</b> quedará asociado/a al plan <b>{1}</b>. ¿deseas continuar?", selectedAlumno.NombreCompleto, selectedIdPlanOrigen].ToString());
+                dialog.AddContent(3, (MarkupString)Loc["Se va realizar el proceso de DESHACER adaptar/replicar. El/la estudiante <b>{0}</b> quedará asociado/a al plan <b>{1}</b>. ¿deseas continuar?", System.Net.WebUtility.HtmlEncode(selectedAlumno.NombreCompleto), selectedIdPlanOrigen].ToString());
                 dialog.CloseElement();
                 dialog.OpenElement(4, "div");
                 dialog.AddAttribute(5, "class", "row");
