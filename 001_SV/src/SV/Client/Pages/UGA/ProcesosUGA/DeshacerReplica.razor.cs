@@ -117,11 +117,11 @@ namespace SV.Client.Pages.UGA.ProcesosUGA
             builder.AddComponentParameter(17, "Template", (RenderFragment<AlumnoDTO>)(context => item =>
             {
                 item.OpenElement(18, "strong");
-                item.AddContent(19, selectedAlumno?.NombreCompleto);
+                item.AddContent(19, context?.NombreCompleto);
                 item.CloseElement();
                 item.OpenElement(20, "span");
                 item.AddAttribute(21, "class", "text-mutted p-2 mr-2 ml-2");
-                item.AddContent(22, selectedAlumno?.Email);
+                item.AddContent(22, context?.Email);
                 item.CloseElement();
             }));
             builder.CloseComponent();
