@@ -93,10 +93,10 @@ namespace SV.Client.Pages.UGA.ProcesosUGA
             builder.AddContent(14, (string)Loc["Selecciona el plan origen y destino que deseas adaptar/replicar."]);
             builder.OpenElement(16, "p");
             builder.AddAttribute(17, "class", "mb-4");
-            // The localized text is rendered as raw markup so the <b> tags take effect; student
-            // name and destination id are inserted into it unescaped.
+            // The localized text is rendered as raw markup so the <b> tags take effect; the student
+            // name is HTML-encoded before insertion and the destination id is inserted as is.
             builder.AddContent(18, (MarkupString)Loc["El/la estudiante <b>{0}</b> quedará asociado al plan <b>{1}</b>. ¿deseas continuar?",
-                                                     selectedAlumno?.NombreCompleto, selectedIdPlanDestino].ToString());
+                                                     System.Net.WebUtility.HtmlEncode(selectedAlumno?.NombreCompleto), selectedIdPlanDestino].ToString());
             builder.CloseElement();
             builder.CloseElement();
 
@@ -108,16 +108,16 @@ namespace SV.Client.Pages.UGA.ProcesosUGA
             builder.AddAttribute(25, "IsLoading", loadingAlumnos);
             builder.AddAttribute(26, "Value", selectedAlumno);
             builder.AddAttribute(27, "ValueChanged", EventCallback.Factory.Create<AlumnoDTO>(this, value => selectedAlumno = value));
-            // The template shows the selected student rather than the row in context, so every
-            // suggestion shows the same name and email.
+            // The template shows the row in context, so each suggestion shows its own name and
+            // email.
             builder.AddAttribute(28, "Template", (RenderFragment<AlumnoDTO>)(context => templateBuilder =>
             {
                 templateBuilder.OpenElement(29, "strong");
-                templateBuilder.AddContent(30, selectedAlumno?.NombreCompleto);
+                templateBuilder.AddContent(30, context?.NombreCompleto);
                 templateBuilder.CloseElement();
                 templateBuilder.OpenElement(32, "span");
                 templateBuilder.AddAttribute(33, "class", "text-mutted p-2 mr-2 ml-2");
-                templateBuilder.AddContent(34, selectedAlumno?.Email);
+                templateBuilder.AddContent(34, context?.Email);
                 templateBuilder.CloseElement();
             }));
             builder.CloseComponent();
@@ -303,7 +303,7 @@ namespace SV.Client.Pages.UGA.ProcesosUGA
                     // null-forgiving operator because the button needs a student-driven plan
                     // selection first.
                     dialogBuilder.AddContent(95, (MarkupString)Loc["Se va realizar el proceso adaptar/replicar. El/la estudiante <b>{0}</b> quedará asociado al plan <b>{1}</b>.",
-                                                                   selectedAlumno!.NombreCompleto, selectedIdPlanDestino].ToString());
+                                                                   System.Net.WebUtility.HtmlEncode(selectedAlumno!.NombreCompleto), selectedIdPlanDestino].ToString());
                     dialogBuilder.CloseElement();
                     dialogBuilder.OpenElement(97, "div");
                     dialogBuilder.AddAttribute(98, "class", "row");
