@@ -56,23 +56,32 @@ public class NotasCursoComponent : ComponentBase
     private string[] aprobados = new string[] { "SOBRESALIENTE", "NOTABLE", "BIEN", "APROBADO" };
     private string[] suspensos = new string[] { "SUSPENSO" };
     private NotasCursoDTO datos;
+    private bool errorCarga;
+    private int peticionNotas;
 
     /// <summary>
     /// async void on a lifecycle override means Blazor does not wait for the fetch to finish. datos
     /// is cleared first so the progress bar appears, and StateHasChanged repaints once the data has
-    /// arrived. If responses to quick changes of year come back out of order, the last one to
-    /// arrive wins.
+    /// arrived. If responses to quick changes of year come back out of order, only the latest
+    /// request is applied.
     /// </summary>
     protected override async void OnParametersSet()
     {
+        var peticionActual = ++peticionNotas;
         datos = null;
+        errorCarga = false;
 
         var tipodocumento = currentState.GetUsuarioTipoDocumento();
         var documento = currentState.GetUsuarioDocumento();
 
         // Unlike the year list, this requires both the document type and the document number. It
-        // returns with datos still null, which means the loading bar stays on screen for good.
-        if (tipodocumento <= 0 || string.IsNullOrEmpty(documento)) return;
+        // returns with datos still null and shows an error instead of the loading bar.
+        if (tipodocumento <= 0 || string.IsNullOrEmpty(documento))
+        {
+            errorCarga = true;
+            NotificationService.Notify(NotificationSeverity.Error, (string)Loc["No se han podido cargar las notas"]);
+            return;
+        }
         if (string.IsNullOrEmpty(IdCurso)) return;
 
         ServiceResult<NotasCursoDTO> result;
@@ -85,16 +94,22 @@ public class NotasCursoComponent : ComponentBase
             result = await estudiantesService.GetEstudianteNotasAsync(tipodocumento, documento, IdCurso);
         }
 
-        // If the call fails, datos stays null, so the loading bar remains visible and no error is
-        // shown.
+        if (peticionActual != peticionNotas) return;
+
+        // If the call fails, datos stays null, the loading bar is hidden and an error is shown.
         if (result != null && result.Ok) datos = result.Data;
+        else
+        {
+            errorCarga = true;
+            NotificationService.Notify(NotificationSeverity.Error, (string)Loc["No se han podido cargar las notas"]);
+        }
 
         StateHasChanged();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
-        if (datos == null)
+        if (datos == null && !errorCarga)
         {
             __builder.OpenComponent<LoadingComponent>(0);
             __builder.AddComponentParameter(1, "LoadingStyle", LoadingComponent.LoadingStyleEnum.ProgressBar);
