@@ -191,13 +191,13 @@ namespace SV.Client.Shared.GAPComponents {
         public RenderFragment CreateComponent() => builder => {
             var attrDataType = (DataTypeAttribute)_FieldProperty.GetCustomAttributes(typeof(DataTypeAttribute), false).FirstOrDefault();
             var attrDisplay = (DisplayAttribute)_FieldProperty.GetCustomAttributes(typeof(DisplayAttribute), false).FirstOrDefault();
-            DataType dataType = attrDataType?.DataType ?? DataType.Text;
+            DataType dataType = FieldType;
 
             if (Mode == FormMode.ReadOnly)
             {
                 switch (dataType) {
                     case DataType.Custom:
-                        if (attrDataType.CustomDataType?.ToLower() == "boolean") {
+                        if (attrDataType?.CustomDataType?.ToLower() == "boolean") {
                             BuildSwitch(builder,disabled:true);
                         }
                         break;
@@ -248,7 +248,7 @@ namespace SV.Client.Shared.GAPComponents {
                         BuildInputNumber(builder);
                         break;
                     case DataType.Custom:
-                        if (attrDataType.CustomDataType?.ToLower() == "boolean") {
+                        if (attrDataType?.CustomDataType?.ToLower() == "boolean") {
                             BuildSwitch(builder);
                         }
                         break;
@@ -268,7 +268,7 @@ namespace SV.Client.Shared.GAPComponents {
 
         protected void BuildInputText(RenderTreeBuilder builder, string inputType = "text") {
             if (IsNumericType(Value))
-                AddNumericInput(builder, Value, 1);
+                builder.OpenComponent<InputNumber<T>>(1);
             else
                 builder.OpenComponent<InputText>(1);
             builder.AddAttribute(1, "type", inputType);
