@@ -120,7 +120,17 @@ namespace SV.Client.Shared.GAPComponents {
             builder.CloseElement(); // div
         }
 
-        private void AddSelectedItem(MouseEventArgs args) => Items?.Add((TItem)ddlItems?.SelectedItem);
+        private void AddSelectedItem(MouseEventArgs args) {
+            if (Items == null || !(ddlItems?.SelectedItem is TItem selected)) {
+                return;
+            }
+            var prop = typeof(TItem).GetProperty(Key);
+            if (prop != null ? Items.Exists(i => i != null && Equals(prop.GetValue(i), prop.GetValue(selected))) : Items.Contains(selected)) {
+                return;
+            }
+            Items.Add(selected);
+            ItemsChanged.InvokeAsync(Items);
+        }
 
         private void StartDrag(TItem item) {
             this.currentIndex = GetIndex(item);
