@@ -81,9 +81,9 @@ namespace SV.Client.Shared.GAPComponents
             {
                 builder.AddComponentParameter(sequence + 4, "Selected", Selected);
             }
-            // The child content is wrapped in a new fragment, so a submenu passes its items
-            // through even when ChildContent is null.
-            builder.AddComponentParameter(sequence + 5, "ChildContent", (RenderFragment)(childBuilder => childBuilder.AddContent(0, ChildContent)));
+            // The child content is passed as is, so a submenu passes its items through and a
+            // plain item without ChildContent stays null.
+            builder.AddComponentParameter(sequence + 5, "ChildContent", ChildContent);
             builder.CloseComponent();
         }
     }
