@@ -114,7 +114,7 @@ public class GAPSortableList<TItem> : ComponentBase
     private int GetIndex(TItem item)
     {
         var idx = Items.IndexOf(item);
-        var index = Items.FindIndex(a => typeof(TItem).GetProperty(Key).GetValue(a).Equals(typeof(TItem).GetProperty(Key).GetValue(item)));
+        var index = Items.FindIndex(a => a != null && object.Equals(typeof(TItem).GetProperty(Key).GetValue(a), typeof(TItem).GetProperty(Key).GetValue(item)));
 
         Console.WriteLine($"GetIndex idx: {idx} index idx2: {index}");
 
