@@ -108,8 +108,7 @@ namespace SV.Client.Shared.TALDALIOComponents
                                     break;
 
                                 // Only the custom type "Boolean" opens a component; any other
-                                // custom string opens none, yet Label, Value and CloseComponent
-                                // below still run.
+                                // custom string opens none and the property is skipped.
                                 case DataType.Custom:
                                     if (dataTypeAttribute.CustomDataType == "Boolean")
                                     {
@@ -118,7 +117,14 @@ namespace SV.Client.Shared.TALDALIOComponents
                                         builder.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<bool>(this, EventCallback.Factory.CreateInferred<bool>(this, __value => propInfoValue.SetValue(context, __value), (bool)propInfoValue.GetValue(context))));
                                         builder.AddAttribute(4, "ValueExpression", Expression.Lambda<Func<bool>>(mbrPrpt));
                                     }
+                                    else
+                                    {
+                                        continue;
+                                    }
                                     break;
+
+                                default:
+                                    continue;
                             }
 
                             // Label and Value are added after the switch so every opened field
