@@ -263,11 +263,12 @@ namespace SV.Client.Shared.TALDALIOComponents
             TOption selectedOption = GetOption(aSelectedId, Value);
             if ((bool)aChecked!)
             {
-                if (selectedOption != null)
+                if (selected != null)
                 {
                     // Value is mutated in place, so the parent's list instance changes before any
                     // callback runs.
-                    Value!.Add(selected);
+                    Value ??= new List<TOption>();
+                    Value.Add(selected);
                 }
             }
             else
@@ -450,9 +451,9 @@ namespace SV.Client.Shared.TALDALIOComponents
                 if (Mode != FormMode.ReadOnly)
                 {
                     builder.OpenComponent<ValidationMessage<List<TOption>?>>(32);
-                    // The expression points at this component's Value, so messages appear only if
-                    // the EditContext keys errors by this component.
-                    builder.AddComponentParameter(33, "For", (Expression<Func<List<TOption>?>>)(() => Value));
+                    // The expression points at the bound model field when ValueExpression is
+                    // supplied, otherwise at this component's Value.
+                    builder.AddComponentParameter(33, "For", ValueExpression != null ? (Expression<Func<List<TOption>?>>)ValueExpression! : (Expression<Func<List<TOption>?>>)(() => Value));
                     builder.AddAttribute(34, "class", "invalid-feedback");
                     builder.CloseComponent();
                 }
