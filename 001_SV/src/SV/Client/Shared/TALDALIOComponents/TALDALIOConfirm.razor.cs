@@ -98,9 +98,9 @@ namespace SV.Client.Shared.TALDALIOComponents
                 {
                     builder3.OpenComponent<RadzenTextArea>(12);
                     builder3.AddComponentParameter(13, "Name", "value");
-                    // A StringLength of 0 is passed through unchanged as the text area's
-                    // MaxLength.
-                    builder3.AddComponentParameter(14, "MaxLength", (long?)StringLength);
+                    // A StringLength of 0 means no limit, so no MaxLength is set on the
+                    // text area.
+                    builder3.AddComponentParameter(14, "MaxLength", StringLength == 0 ? null : (long?)StringLength);
                     builder3.AddComponentParameter(15, "Rows", 11);
                     builder3.AddComponentParameter(16, "Placeholder", Title);
                     builder3.AddComponentParameter(17, "Class", "w-100");
