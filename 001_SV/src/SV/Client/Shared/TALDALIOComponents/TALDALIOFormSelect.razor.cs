@@ -204,10 +204,9 @@ public class TALDALIOFormSelect<TValue, TValueProperty> : ComponentBase
                 builder.CloseElement();
             }
             builder.OpenComponent<ValidationMessage<TValue>>(32);
-            // Validation targets this component's own Value property. The message then only
-            // matches model errors if the field identifier resolves to the same field, which
-            // depends on how ValidationMessage builds it.
-            builder.AddComponentParameter(33, "For", (Expression<Func<TValue>>)(() => Value));
+            // Validation targets the bound model field from ValueExpression, falling back to
+            // this component's own Value property when no expression was given.
+            builder.AddComponentParameter(33, "For", ValueExpression ?? (Expression<Func<TValue>>)(() => Value));
             builder.AddComponentParameter(34, "class", "invalid-feedback");
             builder.CloseComponent();
             builder.CloseElement();
@@ -217,18 +216,27 @@ public class TALDALIOFormSelect<TValue, TValueProperty> : ComponentBase
     protected override void OnInitialized()
     {
         // Value binding takes priority: when both bindings are given, only the Value identifier is
-        // created. Each branch needs a non-null initial value, so a field that starts empty gets
-        // no identifier and never notifies the EditContext.
-        if (Value != null && ValueExpression != null)
+        // created. The identifier is created even when the field starts empty.
+        if (ValueExpression != null)
         {
             _fieldValueIdentifier = FieldIdentifier.Create(ValueExpression);
+        }
+        else if (SelectedItemExpression != null)
+        {
+            _fieldSelectedItemIdentifier = FieldIdentifier.Create(SelectedItemExpression);
+        }
+    }
+
+    protected override void OnParametersSet()
+    {
+        if (ValueExpression != null && (Value != null || SelectedItemExpression == null))
+        {
             // GetTValueProperyOption throws FormatException if ValueProperty is missing or not a
             // property of TValue.
             SelectedItem = GetTValueProperyOption(Value);
         }
-        else if (SelectedItem != null && SelectedItemExpression != null)
+        else if (SelectedItemExpression != null)
         {
-            _fieldSelectedItemIdentifier = FieldIdentifier.Create(SelectedItemExpression);
             Value = GetOptionValue(SelectedItem);
         }
     }
