@@ -79,15 +79,19 @@ public static class ObjectExtensions
                 {
                     if (item != null)
                     {
-                        // The getter runs before the target is checked, so getters with side
-                        // effects fire even when the value is not copied.
-                        var datoPropiedad = item.GetValue(source, null);
-
-                        var property_data = type_data.GetProperty(item.Name);
-                        if (property_data != null && property_data.CanWrite)
+                        try
                         {
-                            property_data.SetValue(data, datoPropiedad);
+                            // The getter runs before the target is checked, so getters with side
+                            // effects fire even when the value is not copied.
+                            var datoPropiedad = item.GetValue(source, null);
+
+                            var property_data = type_data.GetProperty(item.Name);
+                            if (property_data != null && property_data.CanWrite)
+                            {
+                                property_data.SetValue(data, datoPropiedad);
+                            }
                         }
+                        catch (Exception ex) { Console.WriteLine(ex); }
                     }
                 }
 
@@ -96,9 +100,13 @@ public static class ObjectExtensions
                 {
                     if (field != null)
                     {
-                        var field_data = type_data.GetField(field.Name);
-                        var value_data = field.GetValue(source);
-                        if (field_data != null) field_data.SetValue(data, value_data);
+                        try
+                        {
+                            var field_data = type_data.GetField(field.Name);
+                            var value_data = field.GetValue(source);
+                            if (field_data != null) field_data.SetValue(data, value_data);
+                        }
+                        catch (Exception ex) { Console.WriteLine(ex); }
                     }
                 }
             }
