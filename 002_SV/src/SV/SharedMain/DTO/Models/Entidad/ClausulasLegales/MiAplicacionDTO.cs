@@ -99,10 +99,10 @@ namespace SV.SharedMain.DTO.Models.Entidad.ClausulasLegales
         public bool aceptada { get; set; }
 
         /// <summary>
-        /// The label reads "Revocable" while the property is irevocable, and ClausulaDTO labels the
-        /// same flag "No revocable".
+        /// The label reads "No revocable", matching the property irevocable and the label that
+        /// ClausulaDTO gives the same flag.
         /// </summary>
-        [Display(Order = 5, Name = "Revocable")]
+        [Display(Order = 5, Name = "No revocable")]
         [DataType(nameof(Boolean))]
         public bool irevocable { get; set; }
        
