@@ -40,7 +40,7 @@ public class DocumentoDTO  : IValidatableObject
     public static bool EsNIF(string dni)
     {
         //Revision de formato
-        if (dni.Length != 9)
+        if (dni == null || dni.Length != 9)
         {
             return false;
         }
@@ -50,7 +50,7 @@ public class DocumentoDTO  : IValidatableObject
         var letra = dni.Substring(dni.Length - 1, 1);
         //Comprueba que sean todo números.
         var esNumerica = Int32.TryParse(aux,out var numeroDni);
-        if (!esNumerica)
+        if (!esNumerica || numeroDni < 0)
         {
             return false;
         }
@@ -169,7 +169,7 @@ public class DocumentoDTO  : IValidatableObject
                 cal = 0;
             // The control may be written either as that digit or as the matching letter from
             // letExc.
-            if (control == cal.ToString() || control == letExc[cal - 1])
+            if (control == cal.ToString() || control == letExc[(cal + 9) % 10])
                 return true;
             return false;
         }
