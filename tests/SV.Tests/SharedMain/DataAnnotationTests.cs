@@ -36,7 +36,8 @@ public class DataAnnotationTests
     }
 
     // NIF letter: 12345678 % 23 = 14 -> Z. NIE: X=0, Z=2 prefix: 1234567 % 23 -> L, 21234567 % 23 -> R.
-    // CIF B1234567: odd positions doubled (digit sums) + even = 26 -> control 4; 2818015 -> 6 = F.
+    // CIF B1234567: odd positions doubled (digit sums) + even = 26 -> control 4; 2818015 -> 6 = F;
+    // 1234569 -> 0 = J.
     [Theory]
     [InlineData(1, "12345678Z", null)]
     [InlineData(1, "12345678A", "NIF incorrecto (Formato 8 digitos y una leta)")]
@@ -45,6 +46,7 @@ public class DataAnnotationTests
     [InlineData(5, "X1234567A", "NIE incorrecto")]
     [InlineData(10, "B12345674", null)]
     [InlineData(10, "Q2818015F", null)]
+    [InlineData(10, "Q1234569J", null)]
     [InlineData(10, "B12345675", "CIF incorrecto")]
     [InlineData(10, "B1234567", "CIF incorrecto")]
     [InlineData(2, "12345678A", null)]

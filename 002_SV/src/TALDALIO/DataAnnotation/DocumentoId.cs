@@ -54,7 +54,7 @@ namespace TALDALIO.DataAnnotation
 
             bool isNumber = int.TryParse(numbersPart, out int dniNumbers);
 
-            if (!isNumber) {
+            if (!isNumber || dniNumbers < 0) {
                 return false;
             }
 
@@ -174,7 +174,7 @@ namespace TALDALIO.DataAnnotation
 
                 // The control may be written as a digit or as a letter, where A stands for 1, B
                 // for 2, and so on.
-                if (cDigit == nDigit.ToString() || cDigit == asLetters[nDigit - 1])
+                if (cDigit == nDigit.ToString() || cDigit == asLetters[(nDigit + 9) % 10])
                     return true;
             }
             catch (Exception) {
