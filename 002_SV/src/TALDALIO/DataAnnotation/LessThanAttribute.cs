@@ -63,7 +63,7 @@ namespace TALDALIO.DataAnnotation
                         validationContext.DisplayName));
 
             decimal decOtherPropteryValue;
-            if (!decimal.TryParse(otherPropertyValue!.ToString()!,
+            if (!decimal.TryParse(otherPropertyValue?.ToString(),
                          out decOtherPropteryValue))
                 return new ValidationResult(
                     string.Format(CultureInfo.CurrentCulture,
@@ -86,7 +86,11 @@ namespace TALDALIO.DataAnnotation
                 object? otherPropertyValue, ValidationContext validationContext)
         {
             var dtValue = (DateTime)value!;
-            var dtOtherPropertyValue = (DateTime)otherPropertyValue!;
+            if (!(otherPropertyValue is DateTime dtOtherPropertyValue))
+                return new ValidationResult(
+                    string.Format(CultureInfo.CurrentCulture,
+                        "{0} is not a date value.",
+                        OtherProperty));
 
             if (AllowEquality && dtValue == dtOtherPropertyValue) {
                 return null;
