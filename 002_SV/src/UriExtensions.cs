@@ -86,7 +86,7 @@ public static class UriExtensions
     //[Contains] (denominacion, 'ciencias')
     private static string transformFilterContains(string filter)
     {
-        string patt = @"(?<fieldName>([A-Za-z_]+[A-Za-z0-9_]*)).Contains\((""|')(?<valor>((\w+[\s]*)+))(""|')*\)";
+        string patt = @"(?<fieldName>([A-Za-z_][A-Za-z0-9_]*)).Contains\((""|')(?<valor>(\w[\w\s]*))(""|')*\)";
 
         var expFieldValue = new Regex(patt, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         string patternFieldValue = "contains(${fieldName},'${valor}')";
