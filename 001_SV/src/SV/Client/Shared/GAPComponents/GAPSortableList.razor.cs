@@ -132,9 +132,9 @@ public class GAPSortableList<TItem> : ComponentBase
         if (item != null)
         {
             var currentDropIndex = GetIndex(item);
-            var temp = Items[currentIndex];
+            var dragged = Items[currentIndex];
             Items.RemoveAt(currentIndex);
-            Items.Insert(currentDropIndex, temp);
+            Items.Insert(currentDropIndex, dragged);
             currentIndex = currentDropIndex;
             // The callback is not awaited, so the parent may update after StateHasChanged has
             // already run. The list is changed in place and the same instance is passed back.

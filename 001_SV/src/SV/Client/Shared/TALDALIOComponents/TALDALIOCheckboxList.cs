@@ -228,9 +228,8 @@ public class TALDALIOCheckboxList<TValue, TOption> : InputBase<List<TValue>>
             {
                 // Finds the option whose ValueProperty equals the given value; the property must
                 // be non-null on every option checked.
-                TOption? tmp = Options.FirstOrDefault(o => prop.GetValue(o)!.Equals(value));
-                TOption? concreta = (TOption)Convert.ChangeType(tmp, typeof(TOption));
-                return concreta;
+                TOption? opcion = Options.FirstOrDefault(o => prop.GetValue(o)!.Equals(value));
+                return (TOption)Convert.ChangeType(opcion, typeof(TOption));
             }
         }
 

@@ -305,8 +305,7 @@ namespace SV.Client.Shared.TALDALIOComponents
                     // The search runs over Options, not the options argument; the argument only
                     // gates whether a search happens.
                     TOption? t = Options!.FirstOrDefault(o => prop.GetValue(o)!.Equals(value));
-                    var sss = (TOption)Convert.ChangeType(t, typeof(TOption))!;
-                    return sss;
+                    return (TOption)Convert.ChangeType(t, typeof(TOption))!;
                 }
             }
 
