@@ -156,7 +156,7 @@ namespace TALDALIO.DataAnnotation
                     // Appending "0" guarantees two characters, so a single-digit product such as 8
                     // becomes "80" and its digit sum stays 8.
                     string sDigit = (2 * int.Parse(cif.Substring(i++, 1))).ToString() + "0";
-                    nPar += int.Parse(sDigit.ToString().Substring(0, 1)) + int.Parse(sDigit.ToString().Substring(1, 1));
+                    nPar += int.Parse(sDigit.Substring(0, 1)) + int.Parse(sDigit.Substring(1, 1));
                     nNon += int.Parse(cif.Substring(i, 1));
                 }
 

@@ -145,7 +145,7 @@ public class DocumentoDTO  : IValidatableObject
             cif = cif.ToUpper();
             var control = cif.Substring(8, 1);
             var letra = cif.Substring(0, 1);
-            string nn;
+            string producto;
             int n;
             // n is stepped twice per pass, once in the body and once by the loop, so it visits 1,
             // 3 and 5. The digits at 2, 4 and 6 go into non. Position 7 is handled after the loop.
@@ -153,12 +153,12 @@ public class DocumentoDTO  : IValidatableObject
             {
                 // Appending "0" ensures the product has at least two characters, so one digit of
                 // it can be split off. 7*2 gives "140", adding 1+4; 3*2 gives "60", adding 6+0.
-                nn = ((int.Parse(cif.Substring(n++, 1))) * 2).ToString() + "0";
-                par = par + int.Parse(nn.ToString().Substring(0, 1)) + int.Parse(nn.ToString().Substring(1, 1));
+                producto = ((int.Parse(cif.Substring(n++, 1))) * 2).ToString() + "0";
+                par = par + int.Parse(producto.Substring(0, 1)) + int.Parse(producto.Substring(1, 1));
                 non = non + int.Parse(cif.Substring(n, 1));
             }
-            nn = ((int.Parse(cif.Substring(n, 1))) * 2).ToString() + "0";
-            par = par + int.Parse(nn.Substring(0, 1)) + int.Parse(nn.Substring(1, 1));
+            producto = ((int.Parse(cif.Substring(n, 1))) * 2).ToString() + "0";
+            par = par + int.Parse(producto.Substring(0, 1)) + int.Parse(producto.Substring(1, 1));
             // Solo quiero sacar el lado derecho d esa suma orque es el que me interesa ppara el calculo
             num = non + par;
             // Only the last digit of the total is used. The control is 10 minus it, with 10

@@ -44,8 +44,8 @@ public class EncuestaDTO
                 var s2 = (s == ".") ? "," : ".";
                 // Only when the text already holds the culture's separator is it left as is.
                 // Otherwise the other separator is assumed to be the decimal mark.
-                var temp = this.media_profesor.Contains(s) ? s : s2;
-                var media_profesor_temp = this.media_profesor.Replace(temp, s);
+                var separadorDelTexto = this.media_profesor.Contains(s) ? s : s2;
+                var media_profesor_temp = this.media_profesor.Replace(separadorDelTexto, s);
                 numero = System.Convert.ToDecimal(media_profesor_temp);
             }
             return numero;
