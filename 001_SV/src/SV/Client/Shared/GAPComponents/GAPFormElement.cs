@@ -415,52 +415,5 @@ namespace SV.Client.Shared.GAPComponents {
                     return false;
             }
         }
-
-        private void AddNumericInput(RenderTreeBuilder builder,object o,int secuence)
-        {
-            if (o == null) {
-                builder.OpenComponent<InputNumber<Int32>>(secuence);
-                return;
-            }
-            switch (Type.GetTypeCode(o.GetType()))
-            {
-                case TypeCode.Byte:
-                    builder.OpenComponent<InputNumber<Byte>>(secuence);
-                    break;
-                case TypeCode.SByte:
-                    builder.OpenComponent<InputNumber<SByte>>(secuence);
-                    break;
-                case TypeCode.UInt16:
-                    builder.OpenComponent<InputNumber<UInt16>>(secuence);
-                    break;
-                case TypeCode.UInt32:
-                    builder.OpenComponent<InputNumber<UInt32>>(secuence);
-                    break;
-                case TypeCode.UInt64:
-                   builder.OpenComponent<InputNumber<UInt64>>(secuence);
-                    break;
-                case TypeCode.Int16:
-                    builder.OpenComponent<InputNumber<Int16>>(secuence);
-                    break;
-                case TypeCode.Int32:
-                    builder.OpenComponent<InputNumber<Int32>>(secuence);
-                    break;
-                case TypeCode.Int64:
-                    builder.OpenComponent<InputNumber<Int64>>(secuence);
-                    break;
-                case TypeCode.Decimal:
-                    builder.OpenComponent<InputNumber<Decimal>>(secuence);
-                    break;
-                case TypeCode.Double:
-                    builder.OpenComponent<InputNumber<Double>>(secuence);
-                    break;
-                case TypeCode.Single:
-                    builder.OpenComponent<InputNumber<Single>>(secuence);
-                    break;
-                default:
-                    builder.OpenComponent<InputNumber<Int32>>(secuence);
-                    break;
-            }
-        }
     }
 }

@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 namespace SV.Client.Shared.TALDALIOComponents;
 /// <summary>
 /// Dropdown field bound either to Value (an option object of type TValue) or to SelectedItem (the
-/// key read from ValueProperty). OnInitialized derives whichever side was not given, and OnChange
+/// key read from ValueProperty). OnParametersSet derives whichever side was not given, and OnChange
 /// keeps both in step.
 /// </summary>
 public class TALDALIOFormSelect<TValue, TValueProperty> : ComponentBase

@@ -39,7 +39,6 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
         List<ClausulaDTO> clausulas = new List<ClausulaDTO>();
 
         private RadzenDropDown<int> ddlCursos { get; set; }
-        private RadzenDropDown<int> ddlClausulas { get; set; }
         private Dictionary<CursoDTO, RadzenDropDown<int>> ddlClausulasPorCurso = new Dictionary<CursoDTO, RadzenDropDown<int>>();
 
         private RadzenButton btnAddCurso { get; set; }
@@ -394,7 +393,7 @@ namespace SV.Client.Pages.Administrador.Aplicaciones
             builder.AddComponentParameter(12, "TextProperty", "des1_clausula");
             builder.AddComponentParameter(13, "ValueProperty", "cod_clausula");
             builder.AddComponentParameter(14, "class", "mr-2");
-            builder.AddComponentReferenceCapture(15, value => { ddlClausulas = (RadzenDropDown<int>)value; ddlClausulasPorCurso[curso] = (RadzenDropDown<int>)value; });
+            builder.AddComponentReferenceCapture(15, value => ddlClausulasPorCurso[curso] = (RadzenDropDown<int>)value);
             builder.CloseComponent();
 
             builder.OpenComponent<RadzenButton>(16);

@@ -350,8 +350,8 @@ namespace SV.Client.Pages.PDI.Actas
         private bool isLoading = false;
         /// <summary>
         /// Starts as an empty list, not null, so the grid (with its empty message) shows at first.
-        /// Once any loader sets it to null, the loading spinner shows until CargarActas assigns a
-        /// list again.
+        /// Once any loader sets it to null, the loading spinner shows until CargarActas, or a loader
+        /// left with no subject or group to select, assigns a list again.
         /// </summary>
         private List<ActaDTO> actas = new List<ActaDTO>();
 
