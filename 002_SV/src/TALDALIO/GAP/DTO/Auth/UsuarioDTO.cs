@@ -109,18 +109,18 @@ namespace TALDALIO.GAP.DTO.Auth
                 else if (Roles.Exists(r => r.Id == "admin")) _eduPerson = "staff@taldalio.es";
             }
             //claims para la identidad
-            _claims.Add(new Claim("uid", usuario));
-            _claims.Add(new Claim("mail", email));
+            _claims.Add(new Claim("uid", usuario ?? ""));
+            _claims.Add(new Claim("mail", email ?? ""));
             _claims.Add(new Claim("idgriu", $"{idg_riu}"));
-            _claims.Add(new Claim("givenName", nombre));
+            _claims.Add(new Claim("givenName", nombre ?? ""));
             // The document type and number are joined with ':' after the prefix, for example
             // ...:es:S:X1234567. FromClaimsPrincipal takes the last two segments back.
             _claims.Add(new Claim("schacPersonalUniqueID", "urn:mace:terena.org:schac:personalUniqueID:es:" + id_tipo_documento + ":" + documento));
             _claims.Add(new Claim("eduPersonScopedAffiliation", _eduPerson));
-            _claims.Add(new Claim("sn", apellidos));
+            _claims.Add(new Claim("sn", apellidos ?? ""));
             //claims para mantener el contexto de proxy
-            _claims.Add(new Claim("documento", documento));
-            _claims.Add(new Claim("numero_documento", numero_documento));
+            _claims.Add(new Claim("documento", documento ?? ""));
+            _claims.Add(new Claim("numero_documento", numero_documento ?? ""));
             _claims.Add(new Claim("tipo_documento", $"{tipo_documento}"));
             _claims.Add(new Claim("id_tipo_documento", id_tipo_documento ?? ""));
             // Optional values are added only when present, so a missing claim reads back as null
