@@ -107,6 +107,7 @@ public class PDIPaginasTests : PaginaTest
     {
         await ComoAsync("jmartin");
         var sinDia = Render<TutoriaComponent>(p => p.Add(c => c.Value, Tutoria(null)));
+        Assert.Contains("*", sinDia.Find("label[for=ddl_dia]").TextContent);
         sinDia.Find("form").Submit();
         sinDia.WaitForAssertion(() => Assert.Contains("The Día field is required.", sinDia.Markup));
 

@@ -146,7 +146,7 @@ public class TALDALIOFormSelectV2<TValue, TItem> : ComponentBase
             builder.AddAttribute(6, "class", "font-weight-bold");
             if (Template != null)
             {
-                builder.AddContent(7, Template(Value));
+                builder.AddContent(7, Template(GetTItemOption(Value)));
             }
             else
             {
@@ -204,9 +204,9 @@ public class TALDALIOFormSelectV2<TValue, TItem> : ComponentBase
 
     protected override void OnInitialized()
     {
-        // Value binding takes priority, and each branch needs a non-null initial value, so a field
-        // that starts empty gets no identifier.
-        if (Value != null && ValueExpression != null)
+        // Value binding takes priority. A key field that starts empty still gets its identifier,
+        // unless a SelectedItem binding is there to fill the key.
+        if (ValueExpression != null && (Value != null || SelectedItemExpression == null))
         {
             _fieldValueIdentifier = FieldIdentifier.Create(ValueExpression);
             SelectedItem = GetTItemOption(Value);
